@@ -30,9 +30,7 @@ public class SfLibAdPlacementManager
 		if(placementSyntax!=null && placementSyntax.Length>0) {
 			placementSyntax = placementSyntax.ToLower();
 			if(placementSyntax.Contains("=")) {
-				// Split cuts at every '=', so only the text between the first and second '='
-				// becomes the syntax, and anything after a second '=' is dropped.
-				string[] tmpt = placementSyntax.Split ('=');
+				string[] tmpt = placementSyntax.Split (new[] { '=' }, 2);
 				if(tmpt.Length > 1 && tmpt[0]!=null && tmpt[0].Length>0) {
 					// check for changes...
 					SfLibAdPlacement tmpPlacement = getAdPlacement (tmpt[0]);

@@ -1,17 +1,11 @@
 using ZalvaTor.Core.Managers;
-using ZalvaTor.Core.Managers.Settings;
-using RenviRel.Data.SaveGameData;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using ZalvaTor.Core;
-using ZalvaTor.Core.Extensions;
 using ZalvaTor.Gui;
-using ZalvaTor.Gui.Hud;
 using ZalvaTor.Gui.Menu;
-using LgGIF;
-using LgGIF.Decoder;
 using RenviRel.Shop;
 
 namespace RenviRel.Ads

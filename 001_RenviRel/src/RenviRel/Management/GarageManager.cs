@@ -1,11 +1,8 @@
-using ZalvaTor.Cameras;
 using ZalvaTor.Core;
-using ZalvaTor.Core.Helpers;
 using ZalvaTor.Core.Managers;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Configurating;
 using RenviRel.Gameplay.Boosts;
-using RenviRel.Gui.Menus.Main;
 using RenviRel.Gui.Menus.MessageBox.Contents;
 using RenviRel.Management.CarManagement;
 using RenviRel.Management.CarManagement.Upgrading;

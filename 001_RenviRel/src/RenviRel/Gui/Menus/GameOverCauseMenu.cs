@@ -1,5 +1,4 @@
 using RenviRel.Gameplay.GameModes.Derby;
-using RenviRel.LevelCreation.Navigation;
 using System;
 using System.Collections;
 using ZalvaTor.Core.Managers;

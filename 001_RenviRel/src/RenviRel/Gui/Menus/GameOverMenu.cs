@@ -9,10 +9,8 @@ using RenviRel.Gameplay;
 using RenviRel.Gameplay.GameModes.Derby;
 using RenviRel.Gui.Components;
 using RenviRel.Gui.Menus.MessageBox.Contents;
-using RenviRel.LevelCreation.Navigation;
 using RenviRel.Management.Statistics;
 using RenviRel.Management.Tutorial;
-using RenviRel.MetaGame.Mission;
 using UnityEngine;
 
 namespace RenviRel.Gui.Menus

@@ -5,7 +5,6 @@ using ZalvaTor.Gameplay.GameMode;
 using ZalvaTor.Gameplay.Mission;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Menu;
-using ZalvaTor.Gui.Menu.Enums;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using RenviRel.Ads;
 using RenviRel.Gameplay.GameModes.Derby;

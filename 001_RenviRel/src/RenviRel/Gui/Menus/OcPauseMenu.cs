@@ -4,7 +4,6 @@ using ZalvaTor.Core.Managers;
 using ZalvaTor.Gameplay.GameMode;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Menu;
-using ZalvaTor.Gui.Menu.Enums;
 using RenviRel.Gameplay.GameModes.Derby;
 using RenviRel.Management;
 using RenviRel.Management.Statistics;

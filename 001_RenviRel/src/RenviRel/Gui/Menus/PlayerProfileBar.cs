@@ -1,9 +1,7 @@
 using ZalvaTor.Core.Managers;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Menu;
-using ZalvaTor.Gui.Menu.Enums;
 using RenviRel.Gui.Menus.Shop;
-using RenviRel.Management.Levels;
 using RenviRel.Management.Statistics;
 using RenviRel.Shop;
 using UnityEngine;

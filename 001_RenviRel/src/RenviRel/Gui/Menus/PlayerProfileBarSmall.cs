@@ -1,7 +1,6 @@
 using ZalvaTor.Core.Managers;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Menu;
-using ZalvaTor.Gui.Menu.Enums;
 using RenviRel.Gui.Menus.Shop;
 using RenviRel.Management.Statistics;
 using UnityEngine;

@@ -2,7 +2,6 @@ using ZalvaTor.Core;
 using ZalvaTor.Core.Managers;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Configurating;
-using RenviRel.Gui.Menus.Main;
 using System;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using ZalvaTor.Gui.IngameMessage;
 using RenviRel.Gui.Menus.MessageBox.Contents;
 using ZalvaTor.Core.Managers;
-using RenviRel.Gui.Menus.MessageBox;
 using RenviRel.Gui.MessageBox;
 using RenviRel.Ads;
 using UnityEngine;

@@ -162,7 +162,7 @@ namespace ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Components
             // the first one found is the one restored.
             VehiclePart vehiclePart = wheelData.Collider.GetComponent<VehiclePart>();
 
-            vehiclePart.Health = vehiclePart.MaxHealth;
+            vehiclePart.Health = WheelHealth;
 
             parts[wheelData.Collider] = vehiclePart;
         }

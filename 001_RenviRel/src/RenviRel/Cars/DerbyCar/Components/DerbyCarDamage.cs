@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ZalvaTor.Core.Util;
 using ZalvaTor.Props.Vehicles.Cars;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Components;

@@ -1,10 +1,8 @@
 using ZalvaTor.Core.Managers;
-using ZalvaTor.Core.Managers.Cameras;
 using ZalvaTor.Props.Vehicles.BaseVehicle.Parts;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Components;
 using ZalvaTor.Props.Vehicles.Cars.BaseCar;
-using RenviRel.CameraManagement;
 using UnityEngine;
 using System.Collections.Generic;
 using Object = UnityEngine.Object;

@@ -4,7 +4,6 @@ using ZalvaTor.Gui.Menu;
 using RenviRel.Gameplay.Boosts;
 using RenviRel.Gui.MessageBox;
 using RenviRel.Gui.Menus.MessageBox.Contents;
-using RenviRel.Gui.Menus.Utilities;
 using RenviRel.Management;
 using RenviRel.Management.CarManagement;
 using RenviRel.Management.Statistics;

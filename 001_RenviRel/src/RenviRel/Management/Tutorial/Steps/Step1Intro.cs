@@ -3,7 +3,6 @@ using ZalvaTor.Core.Managers;
 using ZalvaTor.Gui;
 using ZalvaTor.Gui.Menu;
 using ZalvaTor.Gui.Components;
-using ZalvaTor.Gui.Tooltip;
 using UnityEngine;
 
 namespace RenviRel.Management.Tutorial.Steps

@@ -4,8 +4,6 @@ using ZalvaTor.Core.Managers;
 using ZalvaTor.Gui;
 using ZalvaTor.Gui.Menu;
 using ZalvaTor.Gui.Components;
-using ZalvaTor.Gui.Tooltip;
-using RenviRel.Gui.Effects;
 using UnityEngine;
 
 namespace RenviRel.Management.Tutorial.Steps

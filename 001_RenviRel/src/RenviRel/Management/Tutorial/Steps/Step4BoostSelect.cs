@@ -1,7 +1,6 @@
 using System;
 using RenviRel.Gui.Menus.BoostShop;
 using RenviRel.Shop;
-using RenviRel.Shop.Items;
 using RenviRel.Management.Statistics;
 using RenviRel.Gameplay.Boosts;
 using RenviRel.Gui.Menus;
@@ -11,7 +10,6 @@ using ZalvaTor.Core.Managers;
 using ZalvaTor.Gui;
 using ZalvaTor.Gui.Menu;
 using ZalvaTor.Gui.Components;
-using ZalvaTor.Gui.Tooltip;
 using UnityEngine;
 
 namespace RenviRel.Management.Tutorial.Steps

@@ -3,14 +3,10 @@ using RenviRel.Gui.Menus;
 using RenviRel.Gui.Menus.Garage;
 using RenviRel.Gui.Menus.BoostShop;
 using ZalvaTor.Core.Managers;
-using ZalvaTor.Gameplay.Miscs;
-using ZalvaTor.Gameplay.Cameras;
-using ZalvaTor.Gameplay.RigidBodyController;
 using ZalvaTor.Gameplay.GameMode;
 using ZalvaTor.Gui;
 using ZalvaTor.Gui.Menu;
 using ZalvaTor.Gui.Components;
-using ZalvaTor.Gui.Tooltip;
 using UnityEngine;
 
 namespace RenviRel.Management.Tutorial.Steps

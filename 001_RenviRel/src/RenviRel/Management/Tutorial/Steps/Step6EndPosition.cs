@@ -3,7 +3,6 @@ using RenviRel.Gameplay.GameModes.Derby;
 using ZalvaTor.Core.Managers;
 using ZalvaTor.Gui.Menu;
 using ZalvaTor.Gui.Components;
-using ZalvaTor.Gui.Tooltip;
 using ZalvaTor.Gui;
 
 namespace RenviRel.Management.Tutorial.Steps

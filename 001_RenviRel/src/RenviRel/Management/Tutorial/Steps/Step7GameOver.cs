@@ -5,14 +5,9 @@ using ZalvaTor.Core.Managers;
 using ZalvaTor.Gui;
 using ZalvaTor.Gui.Menu;
 using ZalvaTor.Gui.Components;
-using ZalvaTor.Gui.Tooltip;
 using RenviRel.Gameplay;
 using UnityEngine;
-using UI.TweenedValues;
 using RenviRel.Gameplay.GameModes;
-using RenviRel.Gui.Menus.GameOverPopups;
-using RenviRel.Gui.Menus.GameOverPopups.States;
-using RenviRel.Management.Timing;
 using RenviRel.Management.Statistics;
 using RenviRel.Gameplay.Missions;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ZalvaTor.Core.Managers;
 using ZalvaTor.Gui;
 using ZalvaTor.Gui.Components;
-using ZalvaTor.Utils;
 using GameAnalyticsSDK;
 using GameAnalyticsSDK.Wrapper;
 using RenviRel.Cars.DerbyCar.Components;

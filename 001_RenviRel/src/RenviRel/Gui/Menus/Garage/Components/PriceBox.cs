@@ -1,5 +1,4 @@
 using ZalvaTor.Gui.Components;
-using ZalvaTor.Utils;
 using RenviRel.Shop;
 using UnityEngine;
 

@@ -1,0 +1,44 @@
+using ZalvaTor.Core;
+using ZalvaTor.Gui.Components;
+using UnityEngine;
+
+namespace RenviRel.Gui.Menus
+{
+	/// <summary>
+	/// Career results: the money and XP earned, with restart, home and next, which goes back to
+	/// the mission selection.
+	/// </summary>
+	public class GeneralGameOverMenu : GameOverMenu
+	{
+		public Button ButtonNext;
+		public Button ButtonRestart;
+		public Button ButtonHome;
+
+		public TextMesh TextMoney;
+		public TextMesh TextXP;
+
+		protected override void Awake()
+		{
+			base.Awake();
+
+			ButtonNext.OnClicked += OnButtonNextClicked;
+			ButtonRestart.OnClicked += OnButtonRestartClicked;
+			ButtonHome.OnClicked += OnButtonHomeClicked;
+		}
+
+		public override void OnStacked()
+		{
+			base.OnStacked();
+
+			var rewards = gameMode.Rewards;
+			TextMoney.text = (rewards.CrashMoney + rewards.CompletionMoney).ToString();
+			TextXP.text = rewards.XPGained.ToString();
+		}
+
+		private void OnButtonNextClicked(GuiComponent sender)
+		{
+			AwesomeCore.Instance.LoadMainMenu();
+			SafeActivateMenu<MissionSelectMenu>();
+		}
+	}
+}

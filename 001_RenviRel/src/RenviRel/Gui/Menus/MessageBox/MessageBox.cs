@@ -1,0 +1,1 @@
+namespace RenviRel.Gui.Menus.MessageBox { public abstract class MessageBox : global::RenviRel.Gui.MessageBox.MessageBox {} }
