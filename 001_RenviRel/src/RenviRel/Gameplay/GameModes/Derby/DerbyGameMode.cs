@@ -80,10 +80,11 @@ namespace RenviRel.Gameplay.GameModes.Derby
             }
             AddCar(PlayerCar);
 
-            // Both rear wheels gone leaves the player unable to drive, which ends the derby.
+            // Both rear wheels gone leaves the player unable to drive, which ends the derby. A wrecked car's wheels
+            // break with it: that car is out as wrecked.
             PlayerCar.VehicleDamage.OnWheelBroken += (wheel, car) =>
             {
-                if (car.WheelData[car.WheelData.Count - 1].IsBroken && car.WheelData[car.WheelData.Count - 2].IsBroken)
+                if (!car.VehicleDamage.IsBroken && car.WheelData[car.WheelData.Count - 1].IsBroken && car.WheelData[car.WheelData.Count - 2].IsBroken)
                 {
                     OnCarOut(car, GameOverCause.PlayerRearWheelsGone);
                 }

@@ -35,7 +35,7 @@ namespace RenviRel.Gui.Menus.Garage.Components
 		}
 
 		/// <summary>
-		/// The button is the upgrade's slot button; the timer sits at the group's TimerRoot instead.
+		/// Starts the countdown. The slot button is not needed: the timer sits at the group's TimerRoot.
 		/// </summary>
 		public void SetUpgrade( PurchaseInformation information, UpgradeGroup upgradeGroup, Button button )
 		{
