@@ -65,7 +65,13 @@ public static partial class GameScene
     /// <summary>
     /// The first active GuiComponent whose GameObject has that name, or null.
     /// </summary>
-    public static GuiComponent Find(string name) => Object.FindObjectsOfType<GuiComponent>().FirstOrDefault(c => c.name == name);
+    public static GuiComponent Find(string name)
+    {
+        // "Buy#2" is the second active component named Buy (clones share their prefab's name).
+        var parts = name.Split('#');
+        var nth = parts.Length > 1 && int.TryParse(parts[1], out var n) ? n : 1;
+        return Object.FindObjectsOfType<GuiComponent>().Where(c => c.name == parts[0]).Skip(nth - 1).FirstOrDefault();
+    }
 
     /// <summary>
     /// Presses it through GuiManager, so the tutorial's blockade and an open message box apply; false when nothing by

@@ -12,8 +12,9 @@ using ZalvaTor.Gui.Menu;
 using Object = UnityEngine.Object;
 
 // The game's start: loads the main menu (GameScene), runs the frame loop and reads standard input. Each line names a
-// GUI object to press, or a key to hold for a frame (e.g. Escape, the back button), after which 0.1 s runs; an empty
-// line runs one more second. After each line the game's log is followed by what the screen shows.
+// GUI object to press (Name#2: the second of that name), or a key to hold for a frame (e.g. Escape, the back button),
+// after which 0.1 s runs; an empty line runs one more second. After each line the game's log is followed by what the
+// screen shows.
 static class Program
 {
     static void Main()
@@ -70,7 +71,12 @@ static class Program
                 + (derby.HasFinished ? "; finished, player's place " + derby.FindPositionInRankings(derby.PlayerCar) : ""));
         }
         var gui = Manager<GuiManager>.Instance;
-        Console.WriteLine("  pressable: " + string.Join(", ", Object.FindObjectsOfType<GuiComponent>().Where(gui.IsInteractable).Select(c => c.name).Distinct()));
+        var active = Object.FindObjectsOfType<GuiComponent>();
+        Console.WriteLine("  pressable: " + string.Join(", ", active.Where(gui.IsInteractable).Select(c =>
+        {
+            var same = active.Where(x => x.name == c.name).ToList();
+            return same.Count > 1 ? c.name + "#" + (same.IndexOf(c) + 1) : c.name;
+        })));
     }
 
     static string Plain(string name) => name.Replace("(Clone)", "");

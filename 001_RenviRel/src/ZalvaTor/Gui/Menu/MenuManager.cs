@@ -44,7 +44,10 @@ namespace ZalvaTor.Gui.Menu
             ResetMenus(StartMenu != null);
         }
 
-        protected override void UpdateManager()
+        /// <summary>
+        /// Late, after every Update: the menu a pop reveals must not take the same key press (the main menu quits on it).
+        /// </summary>
+        private void LateUpdate()
         {
             if (!UseHardwareButtons || !Input.GetKeyDown(KeyCode.Escape) || Manager<GuiManager>.Instance.ModalRoot != null)
                 return;
