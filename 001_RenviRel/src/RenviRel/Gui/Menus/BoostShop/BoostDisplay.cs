@@ -12,8 +12,8 @@ namespace RenviRel.Gui.Menus.BoostShop {
     public class BoostDisplay : GuiComponent {
         public SpriteRenderer SpriteRendererIcon;
         public SpriteRenderer SpriteRendererDescription;
-        Color availableColor;
-        Color unavailableColor;
+        Color availableColor = Color.white;
+        Color unavailableColor = Color.gray;
 
         public Button ButtonBuy;
 
@@ -21,6 +21,10 @@ namespace RenviRel.Gui.Menus.BoostShop {
         public event ClickedEventHandler OnClicked;
 
         public CarBoost Boost { get; private set; }
+
+        void Awake() {
+            ButtonBuy.OnClicked += OnButtonBuyClicked;
+        }
 
         public void SetCarBoost(CarBoost boost) {
             Boost = boost;
