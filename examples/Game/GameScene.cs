@@ -166,6 +166,9 @@ public static partial class GameScene
         upgrades.BuyBox.Displays = new[] { (BuyBox.BuyBoxDisplay)Create(typeof(BuyBox.BuyBoxDisplay), upgrades.BuyBox.gameObject, "Display") };
         upgrades.ButtonRootGroups = new[] { upgrades.ArmorUpgrades, upgrades.BrakeUpgrades, upgrades.EngineUpgrades, upgrades.WheelUpgrades, upgrades.SkinUpgrades }
             .Select(group => new UpgradeGroup { Name = group.name, Transforms = new List<Transform> { group }, TimerRoot = group }).ToList();
+        // A price box entry's price and button sit under its root, which hides them together.
+        foreach (var entry in core.GetComponentsInChildren<PriceBox>(true).SelectMany(box => new[] { box.BoxCoins, box.BoxVC }))
+            entry.Button.transform.parent = entry.TextMesh.transform.parent = entry.Root;
         core.SetActive(true);
     }
 

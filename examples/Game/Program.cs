@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using RenviRel.Gameplay.GameModes.Derby;
+using RenviRel.Gui.Menus;
 using RenviRel.Gui.MessageBox;
 using RenviRel.Management.Tutorial;
 using UnityEngine;
@@ -59,6 +60,9 @@ static class Program
         var box = MessageBox.Instance;
         if (box.IsActive)
             Console.WriteLine("  message box: " + string.Join(" | ", box.GetComponentsInChildren<TextMesh>().Where(t => t.text.Length > 0).Select(t => t.text.Replace("\n", " "))));
+        foreach (var (xp, dollars, vc) in Object.FindObjectsOfType<PlayerProfileBar>().Select(b => (b.TextXP, b.TextMoney, b.TextGears))
+            .Concat(Object.FindObjectsOfType<PlayerProfileBarSmall>().Select(b => (b.TextXP, b.TextCoins, b.TextVC))))
+            Console.WriteLine("  profile bar: level " + xp.text + ", " + dollars.text + " dollars, " + vc.text + " VC");
         var tooltip = Manager<TutorialManager>.Instance.ToolTipText;
         if (tooltip.Length > 0)
             Console.WriteLine("  tooltip: " + tooltip.Replace("\n", " "));

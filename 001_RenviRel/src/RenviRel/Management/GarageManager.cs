@@ -600,9 +600,7 @@ namespace RenviRel.Management
 
         private string GetTrailerSlotKey(int slotNumber)
         {
-            // This uses the car slot segment, so trailer slot N uses the same PlayerPrefs key as
-            // car slot N.
-            return ppKeySegGarage + "_" + ppKeySegCarSlotID + "_" + slotNumber;
+            return ppKeySegGarage + "_" + ppKeySegTrailerSlotID + "_" + slotNumber;
         }
 
         private int GetTrailerSlotsUnlocked()

@@ -17,9 +17,13 @@ namespace RenviRel.Gui.Menus
 		public TextMesh TextMoney;
 		public TextMesh TextXP;
 
+		// The bar base.Awake made (the newest bar); it sits beside the kept menus, so leaving hides it.
+		private PlayerProfileBar profileBar;
+
 		protected override void Awake()
 		{
 			base.Awake();
+			profileBar = PlayerProfileBar.Instance;
 
 			ButtonNext.OnClicked += OnButtonNextClicked;
 			ButtonRestart.OnClicked += OnButtonRestartClicked;
@@ -33,6 +37,11 @@ namespace RenviRel.Gui.Menus
 			var rewards = gameMode.Rewards;
 			TextMoney.text = (rewards.CrashMoney + rewards.CompletionMoney).ToString();
 			TextXP.text = rewards.XPGained.ToString();
+		}
+
+		public override void OnUnstacked()
+		{
+			profileBar.gameObject.SetActive(false);
 		}
 
 		private void OnButtonNextClicked(GuiComponent sender)

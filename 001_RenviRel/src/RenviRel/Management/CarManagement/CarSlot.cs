@@ -10,13 +10,12 @@ using UnityEngine;
 namespace RenviRel.Management.CarManagement
 {
     /// <summary>
-    /// Stores one car slot in PlayerPrefs: a presence flag under PlayerPrefsKey, plus "_CARUNLOCKED",
+    /// Stores one car slot in PlayerPrefs: a presence flag under PlayerPrefsKey, plus "_UNLOCKED",
     /// "_CARID", "_CARUPGRADES" (comma-separated IDs), "_CARBODYSKIN" and "_CARWHEELSSKIN" entries.
-    /// The suffixes differ from TrailerSlot's, whose slots can have the same key.
     /// </summary>
     public class CarSlot
     {
-        private const string ppKeyUnlocked = "CARUNLOCKED";
+        private const string ppKeyUnlocked = "UNLOCKED";
         private const string ppKeyCarID = "CARID";
         private const string ppKeyUpgrades = "CARUPGRADES";
         private const string ppKeyBodySkin = "CARBODYSKIN";

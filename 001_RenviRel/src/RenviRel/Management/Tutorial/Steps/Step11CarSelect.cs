@@ -74,10 +74,6 @@ namespace RenviRel.Management.Tutorial.Steps
         public override GuiComponent[] GetInteractableComponents()
         {
             CarSelectionMenu csm = GetMenu<CarSelectionMenu>();
-            // This also subscribes the first-stage handler. If it runs together with
-            // OnEnteredContext, the handler is attached twice and the first press runs the first
-            // stage twice.
-            csm.ButtonNextCar.OnClicked += OnButtonNextCarClickedFirst;
             return new GuiComponent[] {csm.ButtonNextCar};
         }
     }
