@@ -39,6 +39,7 @@ namespace UnityEngine
             coroutines.Clear();
             pendingDestroys.Clear();
             pendingLevel = null;
+            SceneBuilder = null;
             inFrame = false;
             fixedClock = 0;
             Time.Reset();

@@ -15,10 +15,15 @@ namespace RenviRel.Tests.SparrowSdk
     {
         protected readonly string DataPath = Directory.CreateTempSubdirectory("sparrow").FullName;
 
-        protected SparrowScene()
+        protected SparrowScene() => ResetEngineAndSdk();
+
+        /// <summary>
+        /// A fresh engine on DataPath and, as Unity begins each run in a new process, cleared statics of the SDK layer
+        /// and its stand-ins.
+        /// </summary>
+        protected void ResetEngineAndSdk()
         {
             Host.Reset(DataPath);
-            // Unity begins each run in a new process; here the statics of the SDK layer and its stand-ins are cleared.
             Type[] types = { typeof(Sparrow), typeof(SfLibBillerManager), typeof(SfLibAdPlacementManager), typeof(SfLibAdIntegration),
                 typeof(SfpAPI), typeof(Unibiller), typeof(OpenIAB), typeof(OpenIABEventManager), typeof(SupersonicEvents),
                 typeof(EtceteraAndroid), typeof(EtceteraAndroidManager), typeof(GA_Wrapper) };

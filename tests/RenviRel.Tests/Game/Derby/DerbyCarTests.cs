@@ -1,11 +1,9 @@
 using System.Linq;
 using RenviRel.Cars.DerbyCar;
 using RenviRel.Cars.DerbyCar.Components;
-using RenviRel.Management;
 using RenviRel.Util;
 using UnityEngine;
 using Xunit;
-using ZalvaTor.Core.Managers;
 using ZalvaTor.Props.Vehicles.BaseVehicle.Parts;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Configurating;
@@ -17,9 +15,8 @@ namespace RenviRel.Tests.Game.Derby
         // The game's first car, its prefab given a door, metal parts a and c, logs and a roof number.
         static DerbyCar SpawnCar()
         {
-            LoadGame();
-            var garage = Manager<GarageManager>.Instance;
-            var prefab = garage.CarDatabase.Cars[0];
+            Start();
+            var prefab = Garage.CarDatabase.Cars[0];
             var damage = prefab.GetComponent<DerbyCarDamage>();
             var door = Part(prefab, "Door");
             var hinge = door.gameObject.AddComponent<HingePlaceholder>();
@@ -30,7 +27,7 @@ namespace RenviRel.Tests.Game.Derby
             damage.LogsFront.Add(Part(prefab, "LogFront"));
             damage.LogsRear.Add(Part(prefab, "LogRear"));
             Part(prefab.GetComponent<DerbyCarVisuals>().RoofNumberPlateRoot, "Number").gameObject.AddComponent<TextMesh>();
-            return (DerbyCar)garage.SpawnCar(prefab, new GameObject().transform, new UpgradeLevels());
+            return (DerbyCar)Garage.SpawnCar(prefab, new GameObject().transform, new UpgradeLevels());
         }
 
         static Transform Part(Component parent, string name)

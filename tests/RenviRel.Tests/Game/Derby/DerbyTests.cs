@@ -2,8 +2,6 @@ using System.Linq;
 using GameAnalyticsSDK.Wrapper;
 using RenviRel.Gameplay.GameModes.Derby;
 using RenviRel.Gui.Menus;
-using RenviRel.Gui.MessageBox;
-using RenviRel.Management.Statistics;
 using UnityEngine;
 using Xunit;
 using ZalvaTor.Audio;
@@ -33,9 +31,9 @@ namespace RenviRel.Tests.Game.Derby
             Assert.Equal(GameOverCause.None, Derby.GameOverCause);
             var r = Derby.Rewards;
             Assert.Equal((300, 1000, 100, true, 2, 10), (r.CrashMoney, r.CompletionMoney, r.XPGained, r.ReceivedLevelUpReward, r.RewardLevel, r.VCGained));
-            Assert.Equal((1300, 2, 10), (PlayerProfile.Instance.Dollars, PlayerProfile.Instance.Level, PlayerProfile.Instance.VCAmount));
+            Assert.Equal((1300, 2, 10), (Profile.Dollars, Profile.Level, Profile.VCAmount));
             Assert.Equal("Derby1", MissionManager.CompletedMission.ID);
-            Assert.IsType<EndPositionMenu>(Menus.ActiveMenu);
+            Assert.IsType<EndPositionMenu>(ActiveMenu);
         }
 
         [Fact]
@@ -49,12 +47,12 @@ namespace RenviRel.Tests.Game.Derby
             Break(wheels[4].Collider);
 
             Assert.Equal((GameOverCause.PlayerRearWheelsGone, 4), (Derby.GameOverCause, Derby.FindPositionInRankings(Derby.PlayerCar)));
-            var menu = Assert.IsType<GameOverCauseMenu>(Menus.ActiveMenu);
+            var menu = Assert.IsType<GameOverCauseMenu>(ActiveMenu);
             Assert.True(menu.CauseRearWheelsGone.gameObject.activeSelf);
             GameScene.Run(2.9f);
-            Assert.Same(menu, Menus.ActiveMenu);
+            Assert.Same(menu, ActiveMenu);
             GameScene.Run(0.2f);
-            Assert.IsType<EndPositionMenu>(Menus.ActiveMenu);
+            Assert.IsType<EndPositionMenu>(ActiveMenu);
         }
     }
 
@@ -66,16 +64,16 @@ namespace RenviRel.Tests.Game.Derby
             StartDerby();
             GameScene.Run(3f);
             Escape();
-            Assert.True(Assert.IsType<OcPauseMenu>(Menus.ActiveMenu).buttonRetire.gameObject.activeSelf);
+            Assert.True(Assert.IsType<OcPauseMenu>(ActiveMenu).buttonRetire.gameObject.activeSelf);
             Assert.Equal((0f, 0f), (Time.timeScale, AudioListener.volume));
             Press("Resume");
-            Assert.Null(Menus.ActiveMenu);
+            Assert.Null(ActiveMenu);
             Assert.Equal((1f, 1f), (Time.timeScale, AudioListener.volume));
 
             Escape();
             Press("Retire");
             Assert.Equal(GameOverCause.PlayerWrecked, Derby.GameOverCause);
-            Assert.IsType<EndPositionMenu>(Menus.ActiveMenu);
+            Assert.IsType<EndPositionMenu>(ActiveMenu);
         }
 
         [Fact]
@@ -89,10 +87,10 @@ namespace RenviRel.Tests.Game.Derby
             Assert.Equal(1f, Time.timeScale);
             Manager<AudioManager>.Instance.SoundEnabled = false;
             Escape();
-            Assert.False(((OcPauseMenu)Menus.ActiveMenu).buttonRetire.gameObject.activeSelf);
+            Assert.False(((OcPauseMenu)ActiveMenu).buttonRetire.gameObject.activeSelf);
             Press("Quit");
             Assert.Equal(("MainMenu", 1f, 0f), (Application.loadedLevelName, Time.timeScale, AudioListener.volume));
-            Assert.IsType<OcMainMenu>(Menus.ActiveMenu);
+            Assert.IsType<OcMainMenu>(ActiveMenu);
         }
 
         [Fact]
@@ -104,19 +102,19 @@ namespace RenviRel.Tests.Game.Derby
             GameScene.Run(3f);
             Escape();
             Press("Quit");
-            Assert.StartsWith("Do you want to quit", MessageBox.Instance.MessageBoxContent.TextMessage.text);
+            Assert.StartsWith("Do you want to quit", Message);
             Press("Yes");
-            Assert.IsType<OcMainMenu>(Menus.ActiveMenu);
+            Assert.IsType<OcMainMenu>(ActiveMenu);
         }
 
         [Fact]
         public void TheSliderSetsSteeringOneToTenSavedOnRelease()
         {
-            LoadGame();
+            Start();
             var slider = ((OcPauseMenu)Menus.ActivateMenu(Menus.PauseMenu)).SensitivitySlider;
             Assert.Equal(5f, slider.Value);
             slider.OnPressDown(Vector3.right * 100f);
-            Assert.Equal(10f, PlayerProfile.Instance.SteerSensitivity);
+            Assert.Equal(10f, Profile.SteerSensitivity);
             Assert.False(PlayerPrefs.HasKey("PROFILE_STEERSENSITIVITY"));
             slider.OnPressUp(Vector3.zero, true);
             Assert.Equal(10f, PlayerPrefs.GetFloat("PROFILE_STEERSENSITIVITY"));
@@ -129,7 +127,7 @@ namespace RenviRel.Tests.Game.Derby
         public void AWinGivesStarsResultsRewardAndHomeHidesTheBar()
         {
             StartDerby();
-            var end = Menus.GetMenu<EndPositionMenu>();
+            var end = Menu<EndPositionMenu>();
             foreach (var car in Derby.SpawnedCars.Skip(1))
                 car.VehicleDamage.Break();
             Press("Next");
@@ -137,13 +135,13 @@ namespace RenviRel.Tests.Game.Derby
             Assert.Same(end.EndPositionSprites[0], end.SpriteEndPosition.sprite);
             Assert.Equal(new[] { "Design:complete-Derby1", "Progression:Complete:Career:Map1:Derby1" }, GA_Wrapper.Events);
 
-            var results = Assert.IsType<GeneralGameOverMenu>(Menus.ActiveMenu);
+            var results = Assert.IsType<GeneralGameOverMenu>(ActiveMenu);
             Assert.Equal(("1300", "100"), (results.TextMoney.text, results.TextXP.text));
-            Assert.Equal("You reached level 2!\n+10 diamonds\nNext reward at level 5.", MessageBox.Instance.MessageBoxContent.TextMessage.text);
+            Assert.Equal("You reached level 2!\n+10 diamonds\nNext reward at level 5.", Message);
             var bar = Object.FindObjectsOfType<PlayerProfileBar>().Single(b => b.Title.sprite == results.PlayerProfileBarSprite);
             GameScene.Run(1f);
             Press("Close", "Home");
-            Assert.IsType<OcMainMenu>(Menus.ActiveMenu);
+            Assert.IsType<OcMainMenu>(ActiveMenu);
             Assert.False(bar.gameObject.activeInHierarchy);
             Assert.Null(GameScene.Find("BuyCurrency"));
         }
@@ -153,7 +151,7 @@ namespace RenviRel.Tests.Game.Derby
         {
             StartDerby();
             Derby.PlayerCar.VehicleDamage.Break();
-            var end = Assert.IsType<EndPositionMenu>(Menus.ActiveMenu);
+            var end = Assert.IsType<EndPositionMenu>(ActiveMenu);
             Assert.Equal((false, true), (end.StarsRoot.gameObject.activeSelf, end.SpriteDisqualificationPosition.gameObject.activeSelf));
             Assert.Equal(new[] { "Design:fail-Derby1", "Progression:Fail:Career:Map1:Derby1" }, GA_Wrapper.Events);
             Press("Next");
@@ -163,10 +161,10 @@ namespace RenviRel.Tests.Game.Derby
 
             end.EndPositionSprites = new Sprite[3];
             Derby.PlayerCar.VehicleDamage.Break();
-            Assert.IsType<GeneralGameOverMenu>(Menus.ActiveMenu);
+            Assert.IsType<GeneralGameOverMenu>(ActiveMenu);
             GameScene.Run(1f);
             Press("Next");
-            Assert.IsType<MissionSelectMenu>(Menus.ActiveMenu);
+            Assert.IsType<MissionSelectMenu>(ActiveMenu);
         }
     }
 }

@@ -6,7 +6,6 @@ using RenviRel.Gameplay.GameModes.Derby.Endless.Multipliers;
 using RenviRel.Gui.Menus;
 using RenviRel.Gui.Menus.Garage;
 using RenviRel.Gui.Menus.GameModes.Endless;
-using RenviRel.Gui.MessageBox;
 using UnityEngine;
 using Xunit;
 
@@ -17,10 +16,10 @@ namespace RenviRel.Tests.Game.Derby
         [Fact]
         public void FillShowsResultsAndWiresItsButtons()
         {
-            LoadGame();
+            Start();
             Press("Endless", "Next", "Start");
             Derby.PlayerCar.VehicleDamage.Break();
-            var menu = Menus.GetMenu<EndlessGameOverMenu>();
+            var menu = Menu<EndlessGameOverMenu>();
             menu.Fill(new DerbyGameMode.PlayerRewards { CrashMoney = 200, CompletionMoney = 300, XPGained = 40 }, 7, 1500);
             Menus.ActivateMenu(menu, true);
             GameScene.Run(1f);
@@ -28,17 +27,17 @@ namespace RenviRel.Tests.Game.Derby
             Assert.Contains("Can't show leaderboard", Logged(() => Press("GameService")));
             GameServiceTests.ReplaceManager();
             Press("GameService");
-            Assert.Equal("Sign-in failed.", MessageBox.Instance.MessageBoxContent.TextMessage.text);
+            Assert.Equal("Sign-in failed.", Message);
             Press("Close", "Garage");
-            Assert.True(Assert.IsType<CarSelectionMenu>(Menus.ActiveMenu).HeaderEndless.gameObject.activeSelf);
+            Assert.True(Assert.IsType<CarSelectionMenu>(ActiveMenu).HeaderEndless.gameObject.activeSelf);
             Press("Back", "MainMenu");
-            Assert.IsType<OcMainMenu>(Menus.ActiveMenu);
+            Assert.IsType<OcMainMenu>(ActiveMenu);
         }
 
         [Fact]
         public void TheWaveResultListsMultipliersAndRollsTheBonus()
         {
-            LoadGame();
+            Start();
             var menu = Menus.ActivateMenu<EndlessWaveResultMenu>();
             var closed = false;
             menu.OnClosed = () => closed = true;
@@ -57,8 +56,8 @@ namespace RenviRel.Tests.Game.Derby
         [Fact]
         public void TheTutorialPagesAndStartCloses()
         {
-            LoadGame();
-            var menu = Menus.GetMenu<EndlessTutorialMenu>();
+            Start();
+            var menu = Menu<EndlessTutorialMenu>();
             var pages = new[] { new GameObject(), new GameObject(), new GameObject() };
             foreach (var page in pages)
             {

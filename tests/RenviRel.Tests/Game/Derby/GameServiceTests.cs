@@ -38,7 +38,7 @@ namespace RenviRel.Tests.Game.Derby
         [Fact]
         public void NoServiceAppliesAndTheMenuWarns()
         {
-            Assert.Contains("Unable to find a GameService", Logged(LoadGame));
+            Assert.Contains("Unable to find a GameService", Logged(Start));
             Assert.Null(Manager<GameServiceManager>.Instance.GameService);
             Assert.Contains("No GameService available", Logged(() => Press("GameService")));
         }
@@ -46,7 +46,7 @@ namespace RenviRel.Tests.Game.Derby
         [Fact]
         public void TheFirstThatAppliesServesByIDThroughSignIn()
         {
-            LoadGame();
+            Start();
             GameService service = null;
             Assert.Contains("More than one GameService", Logged(() => service = ReplaceManager(2)));
             Assert.Equal("Service1(Clone)", service.name);

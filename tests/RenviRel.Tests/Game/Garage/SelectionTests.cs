@@ -9,7 +9,7 @@ using ZalvaTor.Gui;
 
 namespace RenviRel.Tests.Game.Garage
 {
-    public class SelectionTests : GarageTest
+    public class SelectionTests : GameTest
     {
         [Fact]
         public void TheCarSelectionPagesThroughTheSlotsAndLeadsOn()

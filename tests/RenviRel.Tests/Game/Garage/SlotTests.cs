@@ -6,7 +6,7 @@ using Xunit;
 
 namespace RenviRel.Tests.Game.Garage
 {
-    public class SlotTests : GarageTest
+    public class SlotTests : GameTest
     {
         [Fact]
         public void TheFirstStartMakesASlotPerProductAndTheNextLoadsThem()
@@ -80,11 +80,11 @@ namespace RenviRel.Tests.Game.Garage
 
             Buy();
             Press("BuyWithVC");
-            Assert.Equal("You don't have enough\ndiamonds.", BoxText);
+            Assert.Equal("You don't have enough\ndiamonds.", Message);
             Press("Close");
             Buy();
             Press("BuyWithCoins");
-            Assert.Equal("Buy this for\n" + price + " coins?", BoxText);
+            Assert.Equal("Buy this for\n" + price + " coins?", Message);
             Press("No");
             Assert.Equal(new[] { false }, results);
             Assert.Equal(6000, Profile.Dollars);

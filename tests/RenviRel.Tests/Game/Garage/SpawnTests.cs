@@ -1,13 +1,10 @@
 using RenviRel.Cars.DerbyCar;
-using RenviRel.Gameplay.GameModes.Derby;
 using UnityEngine;
 using Xunit;
-using ZalvaTor.Core.Managers;
-using ZalvaTor.Gameplay.GameMode;
 
 namespace RenviRel.Tests.Game.Garage
 {
-    public class SpawnTests : GarageTest
+    public class SpawnTests : GameTest
     {
         [Fact]
         public void TheDerbyGetsTheSelectedCarWithItsUpgradesBoostsAndSkins()
@@ -18,7 +15,7 @@ namespace RenviRel.Tests.Game.Garage
             Press("Garage", "NextCar", "BoxCoinsButton", "Yes", "Upgrade", "0_Armor plates", "Buy", "1_Flames", "Buy", "Back", "Back");
             Press("Start", "Start", "Next", "Buy", "Buy", "Start");
 
-            var car = (DerbyCar)((DerbyGameMode)Manager<GameModeManager>.Instance.GameMode).PlayerCar;
+            var car = (DerbyCar)Derby.PlayerCar;
             Assert.Equal("TRUCK_002", car.ID);
             Assert.Equal("Cars", car.transform.parent.name);
             Assert.Equal(1, car.Configurator.UpgradeLevels.Armor);

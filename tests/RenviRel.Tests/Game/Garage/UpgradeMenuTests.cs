@@ -7,7 +7,7 @@ using ZalvaTor.Gui;
 
 namespace RenviRel.Tests.Game.Garage
 {
-    public class UpgradeMenuTests : GarageTest
+    public class UpgradeMenuTests : GameTest
     {
         static string[] Slots(Transform category) => category.Cast<Transform>().Select(slot => slot.name).ToArray();
 
@@ -49,12 +49,12 @@ namespace RenviRel.Tests.Game.Garage
             Start();
             Press("Garage", "Upgrade");
             Press("Buy");
-            Assert.Equal("You don't have enough\nfunds.", BoxText);
+            Assert.Equal("You don't have enough\nfunds.", Message);
             Press("Close");
             Profile.Dollars = 800;
             Press("Buy");
             Press("FastBuy");
-            Assert.Equal("You don't have enough\ndiamonds.", BoxText);
+            Assert.Equal("You don't have enough\ndiamonds.", Message);
             Press("Close");
             GameScene.Run(1f);
             Assert.NotNull(GameScene.Find("FastBuy"));

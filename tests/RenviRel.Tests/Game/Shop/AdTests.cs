@@ -9,7 +9,7 @@ using ZalvaTor.Gui.Menu;
 
 namespace RenviRel.Tests.Game.Shop
 {
-    public class AdTests : ShopScene
+    public class AdTests : GameTest
     {
         /// <summary>
         /// The network the game's placements name ("super"): it caches an ad whenever asked, unless told otherwise.
@@ -53,7 +53,7 @@ namespace RenviRel.Tests.Game.Shop
         public void TheAdsLiveUnderAdsAndShowAtGameOverAndFromTheMainMenu()
         {
             SfLibAdPlacementManager.addAdIntegration("super", network);
-            Open();
+            Start();
             Assert.Equal(new[] { Ads.adInstGameOver, Ads.adInstMoreGames }, Ads.transform.Find("Ads").GetComponentsInChildren<SfAd>());
 
             Ads.ShowGameOverAd();
@@ -75,7 +75,7 @@ namespace RenviRel.Tests.Game.Shop
             if (stored != null)
                 PlayerPrefs.SetString("sf_uihidetime", stored);
             SfLibAdPlacementManager.addAdIntegration("super", network);
-            Open();
+            Start();
 
             Ads.ShowGameOverAd();
             GameScene.Run(seconds - 0.05f);
@@ -90,7 +90,7 @@ namespace RenviRel.Tests.Game.Shop
         {
             network.HasAd = false;
             SfLibAdPlacementManager.addAdIntegration("super", network);
-            Open();
+            Start();
             var requests = network.CacheRequests;
 
             Ads.AdsRemoved = true;
@@ -116,7 +116,7 @@ namespace RenviRel.Tests.Game.Shop
         [Fact]
         public void AdCooldownsStartOnEveryProviderOfThePlacement()
         {
-            Open();
+            Start();
             SfLibAdPlacementManager.addAdPlacement("gameover=super?cd=60,other?cd=60");
             GameScene.Run(3f);
 

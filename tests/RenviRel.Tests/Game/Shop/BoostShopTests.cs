@@ -1,46 +1,42 @@
 using System.Linq;
 using RenviRel.Gameplay.GameModes.Derby;
 using RenviRel.Gui.Menus.BoostShop;
-using RenviRel.Management;
-using RenviRel.Management.Statistics;
 using UnityEngine;
 using Xunit;
 using ZalvaTor.Core.Managers;
 using ZalvaTor.Gameplay.GameMode;
-using ZalvaTor.Gui.Menu;
 
 namespace RenviRel.Tests.Game.Shop
 {
-    public class BoostShopTests : ShopScene
+    public class BoostShopTests : GameTest
     {
-        static BoostShopMenu Menu => Manager<MenuManager>.Instance.GetMenu<BoostShopMenu>();
-
-        static GarageManager Garage => Manager<GarageManager>.Instance;
+        static BoostShopMenu BoostShop => Menu<BoostShopMenu>();
 
         /// <summary>
         /// Each boost with its Buy (when shown) and its icon's colour, then each slot's boost (when its icon shows).
         /// </summary>
         static string Shown() =>
-            string.Concat(Menu.BoostDisplays.Select(d => d.Boost.ID + (d.ButtonBuy.gameObject.activeSelf ? " Buy " : " ")
+            string.Concat(BoostShop.BoostDisplays.Select(d => d.Boost.ID + (d.ButtonBuy.gameObject.activeSelf ? " Buy " : " ")
                 + (d.SpriteRendererIcon.color.Equals(Color.white) ? "white; " : d.SpriteRendererIcon.color.Equals(Color.gray) ? "gray; " : "?; ")))
-            + string.Concat(Menu.BoostSlotDisplays.Select(slot => slot.SpriteRendererIcon.sprite == null ? "_ " : slot.CarBoost.ID + " "));
+            + string.Concat(BoostShop.BoostSlotDisplays.Select(slot => slot.SpriteRendererIcon.sprite == null ? "_ " : slot.CarBoost.ID + " "));
 
         [Fact]
         public void ABoostBoughtFillsTheFirstFreeSlotWhichPulsesAndPressingTheSlotRefundsIt()
         {
             PlayerPrefs.SetInt("sf.vc.amount", 25);
-            Open("Start", "Start", "Next");
+            Start();
+            Press("Start", "Start", "Next");
             Assert.Equal("NITRO_001 Buy white; ARMOR_001 Buy white; _ _ _ ", Shown());
 
             Press("Buy#1");
             Assert.Equal(15, PlayerPrefs.GetInt("sf.vc.amount"));
             Assert.Equal("NITRO_001,,", PlayerPrefs.GetString("GARAGE_CARBOOSTSTORAGE"));
             Assert.Equal("NITRO_001 gray; ARMOR_001 Buy white; NITRO_001 _ _ ", Shown());
-            Assert.InRange(Menu.BoostSlotDisplays[0].SpriteRendererIcon.transform.localScale.x, 0.8f, 0.99f);
-            Assert.Equal(1f, Menu.BoostSlotDisplays[1].SpriteRendererIcon.transform.localScale.x);
+            Assert.InRange(BoostShop.BoostSlotDisplays[0].SpriteRendererIcon.transform.localScale.x, 0.8f, 0.99f);
+            Assert.Equal(1f, BoostShop.BoostSlotDisplays[1].SpriteRendererIcon.transform.localScale.x);
 
             Press("Button#1");
-            Assert.Equal(25, PlayerProfile.Instance.VCAmount);
+            Assert.Equal(25, Profile.VCAmount);
             Assert.Equal(",,", PlayerPrefs.GetString("GARAGE_CARBOOSTSTORAGE"));
             Assert.Equal("NITRO_001 Buy white; ARMOR_001 Buy white; _ _ _ ", Shown());
 
@@ -52,14 +48,15 @@ namespace RenviRel.Tests.Game.Shop
         public void BuyingIsRefusedWithAMessageWhenVCIsShortTheBoostIsActiveOrStorageIsFull()
         {
             PlayerPrefs.SetInt("sf.vc.amount", 9);
-            Open("Start", "Start", "Next");
+            Start();
+            Press("Start", "Start", "Next");
             var storage = Garage.BoostStorage;
-            var nitro = Menu.BoostDisplays[0].Boost;
+            var nitro = BoostShop.BoostDisplays[0].Boost;
 
             Press("Buy#1");
             Assert.Equal("You don't have enough\ndiamonds.", Message);
             Press("Close");
-            PlayerProfile.Instance.VCAmount = 100;
+            Profile.VCAmount = 100;
             storage.AddBoost(nitro);
             Press("Buy#1");
             Assert.Equal("Boost is already active.", Message);
@@ -69,7 +66,7 @@ namespace RenviRel.Tests.Game.Shop
             Press("Buy#2");
             Assert.Equal("No empty boost\nslots left.", Message);
 
-            Assert.Equal(100, PlayerProfile.Instance.VCAmount);
+            Assert.Equal(100, Profile.VCAmount);
             Assert.Equal(new[] { nitro, nitro, nitro }, storage.Boosts);
             Assert.False(PlayerPrefs.HasKey("GARAGE_CARBOOSTSTORAGE"));
         }
@@ -78,7 +75,8 @@ namespace RenviRel.Tests.Game.Shop
         public void TheMenuShowsTheStoredBoostsWhenStacked()
         {
             PlayerPrefs.SetString("GARAGE_CARBOOSTSTORAGE", ",ARMOR_001,");
-            Open("Start", "Start", "Next");
+            Start();
+            Press("Start", "Start", "Next");
             Assert.Equal("NITRO_001 Buy white; ARMOR_001 gray; _ ARMOR_001 _ ", Shown());
 
             Press("Back");

@@ -1,6 +1,5 @@
 using System.Linq;
 using RenviRel.Ads;
-using RenviRel.Management.Statistics;
 using UnityEngine;
 using Xunit;
 using ZalvaTor.Core.Managers;
@@ -8,7 +7,7 @@ using ZalvaTor.Gui;
 
 namespace RenviRel.Tests.Game.Shop
 {
-    public class InAppProductTests : ShopScene
+    public class InAppProductTests : GameTest
     {
         static bool UserControl => Manager<GuiManager>.Instance.enabled && GameScene.Find("Back").GetComponent<Collider>().enabled;
 
@@ -18,7 +17,8 @@ namespace RenviRel.Tests.Game.Shop
             bool? controlWhileBuying = null;
             Unibiller.onPurchaseComplete += item => controlWhileBuying = UserControl;
 
-            Open("Shop");
+            Start();
+            Press("Shop");
             Assert.Equal(new[] { "$0.99", "$0.99" }, new[] { "com.renvirel.vc100", "com.renvirel.removeads" }.Select(id => GameScene.Find(id).GetComponentInChildren<TextMesh>().text));
 
             Unibiller.CompleteNextPurchase();
@@ -26,7 +26,7 @@ namespace RenviRel.Tests.Game.Shop
 
             Assert.False(controlWhileBuying);
             Assert.True(UserControl);
-            Assert.Equal((100, 0), (PlayerProfile.Instance.VCAmount, PlayerProfile.Instance.Dollars));
+            Assert.Equal((100, 0), (Profile.VCAmount, Profile.Dollars));
             Assert.StartsWith("Purchase completed!", Message);
             Assert.Contains("Added 100 ", Message);
         }
@@ -34,17 +34,17 @@ namespace RenviRel.Tests.Game.Shop
         [Fact]
         public void RemoveAdsAddsItsDollarsRemovesAdsForGoodAndSaysSo()
         {
-            Open("Shop");
+            Start();
+            Press("Shop");
 
             Unibiller.CompleteNextPurchase();
             Press("com.renvirel.removeads");
 
-            Assert.Equal((0, 5000), (PlayerProfile.Instance.VCAmount, PlayerProfile.Instance.Dollars));
+            Assert.Equal((0, 5000), (Profile.VCAmount, Profile.Dollars));
             Assert.Contains("Added 5000 ", Message);
             Assert.EndsWith("+Removed ads!", Message);
-            Host.Reset(DataPath);
-            Open();
-            Assert.Equal(5000, PlayerProfile.Instance.Dollars);
+            Restart();
+            Assert.Equal(5000, Profile.Dollars);
             Assert.True(Manager<AdManager>.Instance.AdsRemoved);
             Assert.False(Manager<AdManager>.Instance.AdsEnabled);
         }
@@ -54,7 +54,8 @@ namespace RenviRel.Tests.Game.Shop
         [InlineData(true, "Purchase cancelled.")]
         public void AnUnpaidPurchaseSaysWhyAndGivesControlBack(bool cancel, string message)
         {
-            Open("Shop");
+            Start();
+            Press("Shop");
 
             if (cancel)
                 Unibiller.CancelNextPurchase();
@@ -63,7 +64,7 @@ namespace RenviRel.Tests.Game.Shop
             Assert.Equal(message, Message);
             Press("Close");
             Assert.True(UserControl);
-            Assert.Equal(0, PlayerProfile.Instance.VCAmount);
+            Assert.Equal(0, Profile.VCAmount);
         }
     }
 }

@@ -1,14 +1,11 @@
 using RenviRel.Gui.Menus;
 using RenviRel.Gui.Menus.Shop;
-using RenviRel.Management.Statistics;
 using UnityEngine;
 using Xunit;
-using ZalvaTor.Core.Managers;
-using ZalvaTor.Gui.Menu;
 
 namespace RenviRel.Tests.Game.Shop
 {
-    public class ProfileBarTests : ShopScene
+    public class ProfileBarTests : GameTest
     {
         static string Bar()
         {
@@ -23,28 +20,27 @@ namespace RenviRel.Tests.Game.Shop
         {
             PlayerPrefs.SetInt("PROFILE_DOLLARS", 700);
             PlayerPrefs.SetInt("sf.vc.amount", 40);
-            Open();
-            var profile = PlayerProfile.Instance;
+            Start();
             Assert.Equal("small 1 700 40", Bar());
-            profile.Dollars = 650;
-            profile.VCAmount = 45;
-            profile.AddXP(100);
+            Profile.Dollars = 650;
+            Profile.VCAmount = 45;
+            Profile.AddXP(100);
             Assert.Equal("small 2 650 45", Bar());
 
             Press("Garage");
             Assert.Equal("full 2 650 45", Bar());
-            profile.Dollars = 600;
-            profile.VCAmount = 30;
-            profile.AddXP(100);
+            Profile.Dollars = 600;
+            Profile.VCAmount = 30;
+            Profile.AddXP(100);
             Assert.Equal("full 3 600 30", Bar());
             Press("BuyCurrency");
-            Assert.IsType<ShopMenu>(Manager<MenuManager>.Instance.ActiveMenu);
+            Assert.IsType<ShopMenu>(ActiveMenu);
 
             Press("Back");
             Press("Back");
             Assert.Equal("small 3 600 30", Bar());
             Press("Shop");
-            Assert.IsType<ShopMenu>(Manager<MenuManager>.Instance.ActiveMenu);
+            Assert.IsType<ShopMenu>(ActiveMenu);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using GameAnalyticsSDK.Wrapper;
 using RenviRel.Management;
-using RenviRel.Management.Statistics;
 using RenviRel.Shop;
 using UnityEngine;
 using Xunit;
@@ -11,7 +10,7 @@ using ZalvaTor.Core.Managers;
 
 namespace RenviRel.Tests.Game.Shop
 {
-    public class ShopProductTests : ShopScene
+    public class ShopProductTests : GameTest
     {
         static ShopManager Shop => Manager<ShopManager>.Instance;
 
@@ -22,9 +21,10 @@ namespace RenviRel.Tests.Game.Shop
         {
             PlayerPrefs.SetInt("PROFILE_DOLLARS", 1000);
 
-            Open("Garage", "Upgrade", "0_Turbo", "Buy");
+            Start();
+            Press("Garage", "Upgrade", "0_Turbo", "Buy");
 
-            Assert.Equal(200, PlayerProfile.Instance.Dollars);
+            Assert.Equal(200, Profile.Dollars);
             Assert.Contains("Resource:Sink:CASH:800:upgrade:ENGINE_1", GA_Wrapper.Events);
             Assert.True(Shop.IsPurchased(Turbo, "CARSLOT1"));
             Assert.False(Shop.IsAvailable(Turbo, "CARSLOT1"));
@@ -37,21 +37,20 @@ namespace RenviRel.Tests.Game.Shop
         [InlineData("TRAILER_002", CurrencyType.VC, "DIAMONDS:30:trailer")]
         public void APurchaseTakesThePriceInItsCurrencyOnlyFromAPlayerWhoHasIt(string id, CurrencyType currency, string sink)
         {
-            Open();
+            Start();
             var product = Shop.GetProductByID(id);
-            var profile = PlayerProfile.Instance;
             var price = product.GetPrice(currency);
-            profile.Dollars = profile.VCAmount = price - 1;
+            Profile.Dollars = Profile.VCAmount = price - 1;
             GA_Wrapper.Events.Clear();
 
             Assert.False(Shop.Purchase(product, "CARSLOT2", currency));
-            Assert.Equal((price - 1, price - 1), (profile.Dollars, profile.VCAmount));
+            Assert.Equal((price - 1, price - 1), (Profile.Dollars, Profile.VCAmount));
             Assert.False(Shop.IsPurchased(product, "CARSLOT2"));
             Assert.Empty(GA_Wrapper.Events);
 
-            profile.Dollars = profile.VCAmount = price;
+            Profile.Dollars = Profile.VCAmount = price;
             Assert.True(Shop.Purchase(product, "CARSLOT2", currency));
-            Assert.Equal(currency == CurrencyType.Dollars ? (0, price) : (price, 0), (PlayerPrefs.GetInt("PROFILE_DOLLARS"), profile.VCAmount));
+            Assert.Equal(currency == CurrencyType.Dollars ? (0, price) : (price, 0), (PlayerPrefs.GetInt("PROFILE_DOLLARS"), Profile.VCAmount));
             Assert.Equal("Resource:Sink:" + sink + ":" + id, Assert.Single(GA_Wrapper.Events));
             Assert.True(Shop.IsPurchased(product, "CARSLOT2"));
         }
@@ -59,18 +58,17 @@ namespace RenviRel.Tests.Game.Shop
         [Fact]
         public void PurchasesAreSavedAndLoadAgainUnlessTheirOwnersWereUndone()
         {
-            Open();
+            Start();
             Shop.PurchaseNoCharge(Turbo, "A", true);
             Shop.PurchaseNoCharge(Turbo, "B");
             Shop.PurchaseNoCharge(Turbo, "C");
             Shop.PurchaseNoCharge(Shop.GetProductByID("TRUCK_003"), "C");
-            Assert.Equal((0, 0), (PlayerProfile.Instance.Dollars, PlayerProfile.Instance.VCAmount));
+            Assert.Equal((0, 0), (Profile.Dollars, Profile.VCAmount));
             Assert.True(Shop.IsAvailable(Turbo, "A"));
             Shop.UndoPurchasesForOwner("C");
             Assert.False(Shop.IsPurchased(Shop.GetProductByID("TRUCK_003"), "C"));
 
-            Host.Reset(DataPath);
-            Open();
+            Restart();
             Assert.True(Shop.IsAvailable(Turbo, "A"));
             Assert.False(Shop.IsAvailable(Turbo, "B"));
             Assert.InRange(Shop.GetPurchaseInformation(Turbo, "B").RemainingTime, TimeSpan.FromMinutes(1.9), TimeSpan.FromMinutes(2));
@@ -80,7 +78,7 @@ namespace RenviRel.Tests.Game.Shop
         [Fact]
         public void APaywallIsDroppedAndReportedOnceItsInstallationTimeHasPassed()
         {
-            Open();
+            Start();
             Turbo.PaywallSettings.InstallationDuration.Minutes = 0;
             Turbo.PaywallSettings.InstallationDuration.Seconds = 1;
             var removed = new List<PurchaseInformation>();

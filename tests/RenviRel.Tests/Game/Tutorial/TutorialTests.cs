@@ -1,43 +1,30 @@
 using System;
-using System.IO;
 using System.Linq;
-using RenviRel.Gameplay.GameModes.Derby;
 using RenviRel.Gui.Menus;
 using RenviRel.Gui.Menus.BoostShop;
 using RenviRel.Gui.Menus.Garage;
 using RenviRel.Gui.Menus.MessageBox.Contents;
 using RenviRel.Gui.MessageBox;
-using RenviRel.Management;
-using RenviRel.Management.Statistics;
 using RenviRel.Management.Tutorial;
-using UnityEngine;
 using Xunit;
 using ZalvaTor.Core.Managers;
 using ZalvaTor.Gameplay.GameMode;
 using ZalvaTor.Gui;
 using ZalvaTor.Gui.Components;
-using ZalvaTor.Gui.Menu;
 using Object = UnityEngine.Object;
 
 namespace RenviRel.Tests.Game.Tutorial
 {
-    public class TutorialTests : IDisposable
+    public class TutorialTests : GameTest
     {
-        private readonly string save = Directory.CreateTempSubdirectory("tutorial").FullName;
-
+        // Each test sees the tutorial offered.
         public TutorialTests()
         {
-            Host.Reset(save);
             GameScene.Load();
             GameScene.Run(1f);
         }
 
-        // The level builder outlives Host.Reset: later tests start without the game's.
-        public void Dispose() => Host.SceneBuilder = null;
-
         private static TutorialManager Tutorial => Manager<TutorialManager>.Instance;
-
-        private static Menu Top => Manager<MenuManager>.Instance.ActiveMenu;
 
         [Fact]
         public void TheWalkthroughRunsFromTheIntroToTheOutroAndIsNotOfferedAgain()
@@ -50,20 +37,20 @@ namespace RenviRel.Tests.Game.Tutorial
             Step("Next", typeof(BoostShopMenu), "This is the place", "Buy");
             Step("Buy#1", typeof(BoostShopMenu), "Good job", "Start");
             // topped up to 10 VC, spent on the nitro
-            Assert.Equal(0, PlayerProfile.Instance.VCAmount);
-            Assert.Equal("NITRO_001", Manager<GarageManager>.Instance.BoostStorage.GetBoost(0).ID);
+            Assert.Equal(0, Profile.VCAmount);
+            Assert.Equal("NITRO_001", Garage.BoostStorage.GetBoost(0).ID);
 
-            var derby = ToTheRace();
+            ToTheRace();
             Assert.False(Manager<GuiManager>.Instance.IsBlockadeEnabled);
-            Assert.True(Manager<MenuManager>.Instance.UseHardwareButtons);
+            Assert.True(Menus.UseHardwareButtons);
             Escape();
             // the retired player levels up, so the game over menu opens an XP reward box
-            derby.CompletionXP = new[] { 100, 100, 100, 100 };
+            Derby.CompletionXP = new[] { 100, 100, 100, 100 };
             Step("Retire", typeof(EndPositionMenu), "", "Next");
-            Walk("Next");
+            Press("Next");
             GameScene.Run(1f);
             Assert.False(MessageBox.Instance.IsActive);
-            Assert.Equal(2, PlayerProfile.Instance.Level);
+            Assert.Equal(2, Profile.Level);
             Step("Next", typeof(MissionSelectMenu), "Select your first truck race", "TrailerDerby");
             Step("TrailerDerby", typeof(MissionSelectMenu), "Press here to start", "Start", "TrailerDerby");
             Step("Start", typeof(CarSelectionMenu), "Press the UPGRADE", "Upgrade");
@@ -80,51 +67,50 @@ namespace RenviRel.Tests.Game.Tutorial
             Assert.False(Tutorial.IsTutorialActive);
             Assert.False(Manager<GuiManager>.Instance.IsBlockadeEnabled);
 
-            Host.Reset(save);
+            ResetEngineAndSdk();
             GameScene.Load();
             GameScene.Run(1f);
-            Assert.IsType<OcMainMenu>(Top);
+            Assert.IsType<OcMainMenu>(ActiveMenu);
             Assert.False(MessageBox.Instance.IsActive);
         }
 
         [Fact]
         public void OnlyTheStepsComponentsTakePressesAndTheBoostStepRefundsOwnedBoosts()
         {
-            var garage = Manager<GarageManager>.Instance;
-            garage.BoostStorage.AddBoost(garage.GetCarBoostByID("ARMOR_001"));
-            garage.BoostStorage.AddBoost(garage.GetCarBoostByID("ARMOR_001"));
-            PlayerProfile.Instance.VCAmount = 3;
+            Garage.BoostStorage.AddBoost(Garage.GetCarBoostByID("ARMOR_001"));
+            Garage.BoostStorage.AddBoost(Garage.GetCarBoostByID("ARMOR_001"));
+            Profile.VCAmount = 3;
 
-            Walk("Yes");
+            Press("Yes");
             Assert.False(GameScene.Press("Garage"));
-            Walk("Start");
+            Press("Start");
             Escape();
-            Assert.IsType<MissionSelectMenu>(Top);
-            Walk("Derby1", "Start", "Next");
-            Assert.Equal(0, garage.BoostStorage.BoostCount);
-            Assert.Equal(23, PlayerProfile.Instance.VCAmount);
+            Assert.IsType<MissionSelectMenu>(ActiveMenu);
+            Press("Derby1", "Start", "Next");
+            Assert.Equal(0, Garage.BoostStorage.BoostCount);
+            Assert.Equal(23, Profile.VCAmount);
 
             Assert.False(GameScene.Press("Buy#2"));
             Assert.False(GameScene.Press("Start"));
-            Walk("Buy#1");
+            Press("Buy#1");
             Assert.False(GameScene.Press("Buy#1"));
-            Assert.Equal(13, PlayerProfile.Instance.VCAmount);
+            Assert.Equal(13, Profile.VCAmount);
         }
 
         [Fact]
         public void QuittingFromThePauseMenuAsksAndYesEndsTheTutorialOnTheMainMenu()
         {
-            Walk("Yes", "Start", "Derby1", "Start", "Next", "Buy#1");
+            Press("Yes", "Start", "Derby1", "Start", "Next", "Buy#1");
             ToTheRace();
             Escape();
-            Walk("Quit");
+            Press("Quit");
             Assert.True(MessageBox.Instance.IsActive);
-            Walk("No");
-            Assert.IsType<OcPauseMenu>(Top);
+            Press("No");
+            Assert.IsType<OcPauseMenu>(ActiveMenu);
             Assert.True(Tutorial.IsTutorialActive);
 
-            Walk("Quit", "Yes");
-            Assert.IsType<OcMainMenu>(Top);
+            Press("Quit", "Yes");
+            Assert.IsType<OcMainMenu>(ActiveMenu);
             Assert.Null(Manager<GameModeManager>.Instance.GameMode);
             Assert.False(Tutorial.IsTutorialActive);
             // not completed: offered again
@@ -132,41 +118,21 @@ namespace RenviRel.Tests.Game.Tutorial
         }
 
         /// <summary>
-        /// Presses each through GuiManager (it must be taken), then runs 0.1 s, as the game's start does.
-        /// </summary>
-        private static void Walk(params string[] names)
-        {
-            foreach (var name in names)
-            {
-                Assert.True(GameScene.Press(name), name);
-                GameScene.Run(0.1f);
-            }
-        }
-
-        /// <summary>
         /// Presses it, then checks the top menu, the tooltip's start and the names that take a press.
         /// </summary>
         private static void Step(string press, Type menu, string toolTip, params string[] pressable)
         {
-            Walk(press);
-            Assert.IsType(menu, Top);
+            Press(press);
+            Assert.IsType(menu, ActiveMenu);
             Assert.StartsWith(toolTip, Tutorial.ToolTipText);
             if (pressable.Length > 0)
                 Assert.Equal(pressable, Object.FindObjectsOfType<GuiComponent>().Where(Manager<GuiManager>.Instance.IsInteractable).Select(c => c.name));
         }
 
-        private static DerbyGameMode ToTheRace()
+        private static void ToTheRace()
         {
-            Walk("Start");
+            Press("Start");
             GameScene.Run(3.5f);
-            return (DerbyGameMode)Manager<GameModeManager>.Instance.GameMode;
-        }
-
-        private static void Escape()
-        {
-            Host.PressKey(KeyCode.Escape);
-            Host.RunFrame();
-            Host.ReleaseKey(KeyCode.Escape);
         }
     }
 }
