@@ -1,14 +1,11 @@
 // Part of the engine stand-in, a plain stand-in for the Unity engine (not Unity's code).
 // AudioSource, AudioClip and AudioListener hold their state (playing, volume, clip...) and record one-shots
-// (stand-in-only OneShotCount/LastOneShot) so a test can read them. No sound is made; clips never end.
+// (stand-in-only OneShotCount) so a test can read them. No sound is made; clips never end.
 namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        public float length { get; private set; }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, length = (float)lengthSamples / frequency };
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) => new AudioClip { name = name };
     }
 
     public sealed class AudioSource : Behaviour
@@ -17,7 +14,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public float spatialBlend { get; set; }
@@ -26,7 +22,6 @@ namespace UnityEngine
         public bool isPlaying => playing && isActiveAndEnabled;
 
         public int OneShotCount { get; private set; }
-        public AudioClip LastOneShot { get; private set; }
 
         public void Play()
         {
@@ -35,14 +30,12 @@ namespace UnityEngine
         }
 
         public void Stop() => playing = false;
-        public void Pause() => playing = false;
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
             if (!Playable())
                 return;
             OneShotCount++;
-            LastOneShot = clip;
         }
 
         bool Playable()
@@ -56,6 +49,5 @@ namespace UnityEngine
     public sealed class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

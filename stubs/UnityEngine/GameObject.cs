@@ -1,7 +1,7 @@
 // Part of the engine stand-in, a plain stand-in for the Unity engine (not Unity's code).
 // GameObject and Component: the component list, active state (OnEnable/OnDisable via Host.Sync),
 // AddComponent (RequireComponent, then Awake/OnEnable at once), GetComponent* with base-type and
-// interface matching, SendMessage/BroadcastMessage and GameObject.Find. No tags manager, no scenes.
+// interface matching, SendMessage/BroadcastMessage and GameObject.Find. No tags, no scenes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +29,6 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject => this;
         public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => activeSelfValue && (transform.parentTransform == null || transform.parentTransform.go.activeInHierarchy);
 

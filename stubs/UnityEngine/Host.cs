@@ -21,7 +21,6 @@ namespace UnityEngine
         internal static string dataPath;
         static string pendingLevel;
         static bool inFrame;
-        static int tick;
         static double fixedClock;
 
         public static Action<string> SceneBuilder;
@@ -50,7 +49,6 @@ namespace UnityEngine
             Screen.width = 1280;
             Screen.height = 720;
             AudioListener.volume = 1f;
-            AudioListener.pause = false;
             dataPath = persistentDataPath;
             Directory.CreateDirectory(persistentDataPath);
             PlayerPrefs.Reload();
@@ -63,19 +61,14 @@ namespace UnityEngine
             for (fixedClock += Time.deltaTime; fixedClock >= Time.fixedDeltaTime - 1e-6; fixedClock -= Time.fixedDeltaTime)
             {
                 Starts();
-                tick++;
                 Time.inFixed = true;
                 Each("FixedUpdate");
-                Resume(c => c.wait is WaitForFixedUpdate && c.stamp < tick);
                 Time.inFixed = false;
             }
             Starts();
-            tick++;
             Each("Update");
-            Resume(c => c.frame < Time.frameCount && Ready(c));
+            Resume();
             Each("LateUpdate");
-            tick++;
-            Resume(c => c.wait is WaitForEndOfFrame && c.stamp < tick);
             var due = pendingDestroys.FindAll(p => p.due <= Time.time);
             pendingDestroys.RemoveAll(p => p.due <= Time.time);
             due.ForEach(p => DestroyNow(p.obj));
@@ -95,17 +88,8 @@ namespace UnityEngine
                 RunFrame();
         }
 
-        public static void PressKey(KeyCode key)
-        {
-            Input.down.Add(key);
-            Input.held.Add(key);
-        }
-
-        public static void ReleaseKey(KeyCode key)
-        {
-            Input.up.Add(key);
-            Input.held.Remove(key);
-        }
+        public static void PressKey(KeyCode key) => Input.down.Add(key);
+        public static void ReleaseKey(KeyCode key) => Input.up.Add(key);
 
         public static void SetMousePosition(Vector3 screenPosition) => Input.mousePosition = screenPosition;
         public static void MouseDown(int button = 0) => PressKey(KeyCode.Mouse0 + button);
@@ -118,7 +102,6 @@ namespace UnityEngine
             return go;
         }
 
-        public static void MarkPrefab(GameObject go) => go.prefabMark = true;
         public static void DeliverCollision(GameObject receiver, Collision collision) => Send(receiver, "OnCollisionEnter", collision, false);
 
         public static void BreakJoint(Joint joint, float breakForce)
@@ -128,7 +111,6 @@ namespace UnityEngine
         }
 
         public static void DefineLayer(int index, string name) => LayerMask.names[index] = name;
-        public static void PauseApplication(bool paused) => SendAll("OnApplicationPause", paused);
 
         internal static bool Live(GameObject go) => !go.destroyed && !go.dying && go.activeInHierarchy && !go.InPrefab;
         static bool Live(Component c) => !c.destroyed && !c.dying && Live(c.go);
@@ -245,7 +227,6 @@ namespace UnityEngine
                 Debug.LogException(e);
                 more = false;
             }
-            c.stamp = tick;
             c.frame = Time.frameCount;
             if (!more || c.done)
             {
@@ -255,8 +236,6 @@ namespace UnityEngine
             var wait = c.wait = c.routine.Current;
             if (wait is WaitForSeconds s)
                 c.until = Time.time + s.seconds;
-            else if (wait is WaitForSecondsRealtime r)
-                c.until = Time.realtimeSinceStartup + r.seconds;
             else if (wait is IEnumerator nested)
                 c.wait = c.owner.StartCoroutine(nested);
         }
@@ -266,20 +245,16 @@ namespace UnityEngine
             switch (c.wait)
             {
                 case WaitForSeconds _: return Time.time >= c.until;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= c.until;
                 case Coroutine other: return other.done;
-                case WaitForEndOfFrame _:
-                case WaitForFixedUpdate _: return false;
                 default: return true;
             }
         }
 
-        // Steps the coroutines ready in this phase: after Update those that yielded in an earlier frame, after
-        // FixedUpdate and at the frame's end those that yielded before the phase began.
-        static void Resume(Func<Coroutine, bool> ready)
+        // After Update: steps the coroutines that yielded in an earlier frame and whose wait is over.
+        static void Resume()
         {
             foreach (var c in coroutines.ToArray())
-                if (!c.done && ready(c))
+                if (!c.done && c.frame < Time.frameCount && Ready(c))
                     Step(c);
             coroutines.RemoveAll(c => c.done);
         }

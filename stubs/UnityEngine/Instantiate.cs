@@ -45,7 +45,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name) { layer = source.layer, tag = source.tag, activeSelfValue = source.activeSelfValue };
+            var go = new GameObject(source.name) { layer = source.layer, activeSelfValue = source.activeSelfValue };
             map[source] = go;
             map[source.transform] = go.transform;
             go.transform.localScale = source.transform.localScale;

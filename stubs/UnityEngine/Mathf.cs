@@ -1,5 +1,5 @@
 // Part of the engine stand-in, a plain stand-in for the Unity engine (not Unity's code).
-// Mathf with Unity's semantics (Clamp never throws, Sign(0) = 1), Random (seedable), AnimationCurve
+// Mathf with Unity's semantics (Clamp never throws, Sign(0) = 1), Random, AnimationCurve
 // (linear between keys, clamped outside; no tangents), Keyframe and LayerMask (names set via Host.DefineLayer).
 using System;
 using System.Linq;
@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public static readonly float Epsilon = float.Epsilon;
@@ -20,14 +19,11 @@ namespace UnityEngine
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
-        public static float MoveTowards(float current, float target, float maxDelta) => Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
@@ -35,18 +31,15 @@ namespace UnityEngine
         public static float Round(float f) => (float)Math.Round(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-        public static float PingPong(float t, float length) => length - Math.Abs(Repeat(t, length * 2f) - length);
     }
 
     public static class Random
     {
-        static System.Random random = new System.Random();
+        static readonly System.Random random = new System.Random();
 
-        public static void InitState(int seed) => random = new System.Random(seed);
         public static float value => (float)(random.Next() / (double)(int.MaxValue - 1));
         public static int Range(int min, int max) => max > min ? random.Next(min, max) : min;
         public static float Range(float min, float max) => min + (max - min) * value;
@@ -71,15 +64,6 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys) => this.keys = keys;
 
         public Keyframe[] keys { get => (Keyframe[])keyframes.Clone(); set => keyframes = value.OrderBy(k => k.time).ToArray(); }
-        public int length => keyframes.Length;
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            keys = keyframes.Append(key).ToArray();
-            return Array.IndexOf(keyframes, key);
-        }
 
         public float Evaluate(float time)
         {
@@ -106,7 +90,5 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => names[layer] ?? "";
-        public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
 }

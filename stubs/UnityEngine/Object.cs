@@ -20,7 +20,6 @@ namespace UnityEngine
             set { if (this is Component c) c.go.objectName = value; else objectName = value; }
         }
 
-        public int GetInstanceID() => id;
         public override int GetHashCode() => id;
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override string ToString() => name + " (" + GetType().FullName + ")";

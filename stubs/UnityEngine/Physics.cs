@@ -6,11 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode
-    {
-        Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5
-    }
-
     public enum RigidbodyInterpolation
     {
         None, Interpolate, Extrapolate
@@ -19,28 +14,18 @@ namespace UnityEngine
     public sealed class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
-        public float drag { get; set; }
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public Vector3 centerOfMass { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-
-        // Applied to velocity at once (a force as if over one fixed step).
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            var step = mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1f;
-            velocity += force * step / (mode == ForceMode.Force || mode == ForceMode.Impulse ? mass : 1f);
-        }
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
@@ -75,19 +60,11 @@ namespace UnityEngine
     public struct WheelFrictionCurve
     {
         public float extremumSlip { get; set; }
-        public float extremumValue { get; set; }
         public float asymptoteSlip { get; set; }
-        public float asymptoteValue { get; set; }
-        public float stiffness { get; set; }
     }
 
     public struct WheelHit
     {
-        public Collider collider { get; set; }
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float force { get; set; }
-        public float forwardSlip { get; set; }
         public float sidewaysSlip { get; set; }
     }
 
@@ -97,8 +74,7 @@ namespace UnityEngine
         public float motorTorque { get; set; }
         public float brakeTorque { get; set; }
         public float steerAngle { get; set; }
-        public WheelFrictionCurve forwardFriction { get; set; } = new WheelFrictionCurve { extremumSlip = 0.4f, extremumValue = 1f, asymptoteSlip = 0.8f, asymptoteValue = 0.5f, stiffness = 1f };
-        public WheelFrictionCurve sidewaysFriction { get; set; } = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1f, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1f };
+        public WheelFrictionCurve sidewaysFriction { get; set; } = new WheelFrictionCurve { extremumSlip = 0.2f, asymptoteSlip = 0.5f };
 
         // Read-only in Unity; settable here so the host or a test can say what the simulation would.
         public float rpm { get; set; }
@@ -111,12 +87,6 @@ namespace UnityEngine
         {
             hit = GroundHit;
             return isGrounded;
-        }
-
-        public void GetWorldPose(out Vector3 pos, out Quaternion quat)
-        {
-            pos = transform.position;
-            quat = transform.rotation * Quaternion.Euler(0f, steerAngle, 0f);
         }
     }
 
@@ -188,8 +158,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
         public Transform transform => rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null;
     }
@@ -208,7 +176,7 @@ namespace UnityEngine
                 if (c.enabled && c.bounds.IntersectRay(ray, out var d) && d >= 0f && d <= best)
                 {
                     best = d;
-                    hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(d), distance = d };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             return hitInfo.collider != null;
         }

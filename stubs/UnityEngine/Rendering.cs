@@ -8,26 +8,12 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        float aspectValue;
-
-        public static Camera main
-        {
-            get
-            {
-                var cameras = Host.objects.SelectMany(go => go.components).OfType<Camera>().Where(c => c.isActiveAndEnabled).ToList();
-                return cameras.FirstOrDefault(c => c.gameObject.tag == "MainCamera" || c.name == "MainCamera") ?? cameras.FirstOrDefault();
-            }
-        }
-
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
-        public float aspect { get => aspectValue > 0f ? aspectValue : Screen.width * rect.width / (Screen.height * rect.height); set => aspectValue = value; }
+        public float aspect => Screen.width * rect.width / (Screen.height * rect.height);
 
         // Half the view's height and width at distance 1 (perspective) or in world units (orthographic).
         Vector2 HalfView(float distance)
@@ -70,9 +56,6 @@ namespace UnityEngine
 
     public sealed class Light : Behaviour
     {
-        public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
     }
 
     public class Renderer : Component
@@ -109,16 +92,6 @@ namespace UnityEngine
                 instanced = true;
             }
         }
-
-        // The mesh's bounds in world space, or an empty box at the object's position.
-        public Bounds bounds
-        {
-            get
-            {
-                var mesh = GetComponent<MeshFilter>()?.sharedMesh;
-                return mesh == null ? new Bounds(transform.position, Vector3.zero) : transform.TransformBounds(mesh.bounds.center, mesh.bounds.size);
-            }
-        }
     }
 
     public sealed class MeshRenderer : Renderer
@@ -152,13 +125,10 @@ namespace UnityEngine
 
     public sealed class Mesh : Object
     {
-        Vector3[] vertexArray = new Vector3[0], normalArray = new Vector3[0];
-        int[] triangleArray = new int[0];
+        Vector3[] vertexArray = new Vector3[0];
 
         public Bounds bounds { get; set; }
         public Vector3[] vertices { get => (Vector3[])vertexArray.Clone(); set { vertexArray = (Vector3[])value.Clone(); RecalculateBounds(); } }
-        public Vector3[] normals { get => (Vector3[])normalArray.Clone(); set => normalArray = (Vector3[])value.Clone(); }
-        public int[] triangles { get => (int[])triangleArray.Clone(); set { triangleArray = (int[])value.Clone(); RecalculateBounds(); } }
 
         public void RecalculateBounds()
         {
@@ -168,18 +138,9 @@ namespace UnityEngine
             bounds = b;
         }
 
+        // Nothing is lit, so no normals are kept.
         public void RecalculateNormals()
         {
-            var n = new Vector3[vertexArray.Length];
-            for (var i = 0; i + 2 < triangleArray.Length; i += 3)
-            {
-                int a = triangleArray[i], b = triangleArray[i + 1], c = triangleArray[i + 2];
-                var face = Vector3.Cross(vertexArray[b] - vertexArray[a], vertexArray[c] - vertexArray[a]);
-                n[a] += face;
-                n[b] += face;
-                n[c] += face;
-            }
-            normalArray = n.Select(v => v.normalized).ToArray();
         }
     }
 
@@ -215,7 +176,6 @@ namespace UnityEngine
     {
         public string text { get; set; } = "";
         public float characterSize { get; set; } = 1f;
-        public int fontSize { get; set; }
         public Color color { get; set; } = Color.white;
         public TextAnchor anchor { get; set; }
     }
@@ -230,9 +190,5 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-
-        public void Clear()
-        {
-        }
     }
 }

@@ -19,8 +19,6 @@ namespace UnityEngine
         public static float deltaTime => inFixed ? fixedDeltaTime : scaledDelta;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
@@ -28,8 +26,6 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
             scaledDelta = dt * timeScale;
             time += scaledDelta;
@@ -37,7 +33,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = scaledDelta = 0f;
+            time = realtimeSinceStartup = scaledDelta = 0f;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
             frameCount = 0;
@@ -47,26 +43,21 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
-        // After a frame only the one-frame events go; a full reset also releases held keys and the mouse.
+        // After a frame the one-frame events go; a full reset also puts the mouse back.
         internal static void Reset(bool all = true)
         {
             down.Clear();
             up.Clear();
             if (all)
-            {
-                held.Clear();
                 mousePosition = Vector3.zero;
-            }
         }
     }
 
@@ -85,11 +76,6 @@ namespace UnityEngine
         public static int height { get; set; } = 720;
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer
-    }
-
     public static class Application
     {
         // The folder Host.Reset set, else $UNITY_PERSISTENT_DATA_PATH, else ./.save; created when asked for.
@@ -106,8 +92,6 @@ namespace UnityEngine
 
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static string version => "1.0";
         public static string loadedLevelName { get; internal set; } = "";
 
         public static void LoadLevel(string name) => Host.LoadLevel(name);
@@ -177,12 +161,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteAll()
-        {
-            store = new Store();
-            Save();
-        }
-
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(S, options));
     }
 
@@ -193,7 +171,6 @@ namespace UnityEngine
 
         public static void Log(object message) => Write("Log", message);
         public static void Log(object message, Object context) => Write("Log", message);
-        public static void LogFormat(string format, params object[] args) => Write("Log", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning", message);
         public static void LogWarning(object message, Object context) => Write("Warning", message);
         public static void LogError(object message) => Write("Error", message);

@@ -9,7 +9,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
         void Authenticate(Action<bool> callback);
     }
 }
@@ -21,7 +20,6 @@ namespace UnityEngine
         sealed class LocalUser : ILocalUser
         {
             public bool authenticated => false;
-            public string userName => "";
 
             public void Authenticate(Action<bool> callback)
             {

@@ -29,33 +29,25 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
 
-        public Transform parent { get => parentTransform; set => SetParent(value, true); }
+        public Transform parent { get => parentTransform; set => SetParent(value); }
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public bool IsChildOf(Transform p) => this == p || parentTransform != null && parentTransform.IsChildOf(p);
 
-        public void SetParent(Transform p) => SetParent(p, true);
-
-        public void SetParent(Transform p, bool worldPositionStays)
+        void SetParent(Transform p)
         {
             Vector3 pos = position, scale = lossyScale;
             var rot = rotation;
             parentTransform?.children.Remove(this);
             parentTransform = p;
             p?.children.Add(this);
-            if (worldPositionStays)
-            {
-                position = pos;
-                rotation = rot;
-                localScale = p == null ? scale : Vector3.Scale(scale, Inverse(p.lossyScale));
-            }
+            position = pos;
+            rotation = rot;
+            localScale = p == null ? scale : Vector3.Scale(scale, Inverse(p.lossyScale));
             Host.SyncTree(go);
         }
 
@@ -75,11 +67,6 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void LookAt(Transform target) => LookAt(target.position);
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
 
         // Direct children only; "a/b" walks down a path.
         public Transform Find(string n)

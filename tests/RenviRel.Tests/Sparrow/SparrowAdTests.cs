@@ -6,31 +6,7 @@ namespace RenviRel.Tests.SparrowSdk
 {
     public class SparrowAdTests : SparrowScene
     {
-        /// <summary>An ad network that has an ad whenever asked (unless told otherwise) and records what it shows.</summary>
-        class TestIntegration : SfLibAdIntegration
-        {
-            public readonly List<string> Shown = new List<string>();
-            public bool HasAd = true;
-
-            public override string getName() => "test";
-            public override bool checkSupport(SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) => true;
-            public override bool canShowAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) => true;
-
-            public override void cacheAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount)
-            {
-                if (HasAd)
-                    fireCache(placement);
-                else
-                    fireCacheFailed(placement);
-            }
-
-            public override void showAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount)
-            {
-                Shown.Add(placement);
-            }
-        }
-
-        readonly TestIntegration network = new TestIntegration();
+        readonly AdNetwork network = new AdNetwork();
         readonly List<string> cacheResults = new List<string>();
 
         public SparrowAdTests()

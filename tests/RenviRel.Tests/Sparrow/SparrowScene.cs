@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using GameAnalyticsSDK.Wrapper;
@@ -72,6 +73,28 @@ namespace RenviRel.Tests.SparrowSdk
             GameObject child = new GameObject(name);
             child.transform.parent = parent.transform;
             return child;
+        }
+
+        /// <summary>An ad network that caches an ad whenever asked (unless HasAd is off) and records the requests and what it shows.</summary>
+        protected class AdNetwork : SfLibAdIntegration
+        {
+            public readonly List<string> Shown = new List<string>();
+            public int CacheRequests;
+            public bool HasAd = true;
+
+            public override string getName() => "test";
+            public override bool checkSupport(SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) => true;
+            public override bool canShowAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) => true;
+            public override void showAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) => Shown.Add(placement);
+
+            public override void cacheAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount)
+            {
+                CacheRequests++;
+                if (HasAd)
+                    fireCache(placement);
+                else
+                    fireCacheFailed(placement);
+            }
         }
 
         /// <summary>The frames Sparrow takes to start: its Start, then its start-up one frame later.</summary>

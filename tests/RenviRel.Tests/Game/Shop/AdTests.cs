@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using RenviRel.Ads;
 using UnityEngine;
@@ -11,31 +10,7 @@ namespace RenviRel.Tests.Game.Shop
 {
     public class AdTests : GameTest
     {
-        /// <summary>
-        /// The network the game's placements name ("super"): it caches an ad whenever asked, unless told otherwise.
-        /// </summary>
-        class Network : SfLibAdIntegration
-        {
-            public readonly List<string> Shown = new List<string>();
-            public int CacheRequests;
-            public bool HasAd = true;
-
-            public override string getName() => "super";
-            public override bool checkSupport(SfAd.AdType t, SfAd.Rewards r, SfAd.CustomRewards c, string uid, int amount) => true;
-            public override bool canShowAd(string p, SfAd.AdType t, SfAd.Rewards r, SfAd.CustomRewards c, string uid, int amount) => true;
-            public override void showAd(string p, SfAd.AdType t, SfAd.Rewards r, SfAd.CustomRewards c, string uid, int amount) => Shown.Add(p);
-
-            public override void cacheAd(string p, SfAd.AdType t, SfAd.Rewards r, SfAd.CustomRewards c, string uid, int amount)
-            {
-                CacheRequests++;
-                if (HasAd)
-                    fireCache(p);
-                else
-                    fireCacheFailed(p);
-            }
-        }
-
-        readonly Network network = new Network();
+        readonly AdNetwork network = new AdNetwork();
 
         static AdManager Ads => Manager<AdManager>.Instance;
 

@@ -60,7 +60,7 @@ public class Step10CarUpgrade : TutorialStep
 	{
 		isBackStage = true;
 		CarUpgradeMenu menu = GetMenu<CarUpgradeMenu>();
-		TutorialManager.SetInteractableComponents(new GuiComponent[] {menu.ButtonBack});
+		TutorialManager.SetInteractableComponents(GetInteractableComponents());
 		
 		string text = "Well done! Now let's return.";
 		TutorialManager.ShowToolTip(text, menu.ButtonBack);
