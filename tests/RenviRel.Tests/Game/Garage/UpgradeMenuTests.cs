@@ -1,5 +1,6 @@
 using System.Linq;
 using RenviRel.Gui.Menus.Garage;
+using RenviRel.Gui.Menus.Garage.Components;
 using UnityEngine;
 using Xunit;
 using ZalvaTor.Core.Managers;
@@ -68,6 +69,18 @@ namespace RenviRel.Tests.Game.Garage
         }
 
         [Fact]
+        public void ABoughtUpgradeHandsTheBuyBoxToTheNextFreeOne()
+        {
+            Start();
+            Profile.Dollars = 2000;
+            Press("Garage", "Upgrade", "0_Armor plates", "Buy", "Buy");
+
+            Assert.Equal(700, Profile.Dollars);
+            Assert.Equal(1, Garage.SelectedCarSlot.CalculateCombinedUpgradeLevels().Armor);
+            Assert.True(Garage.SelectedCarSlot.HasUpgrade(Garage.CarUpgradeDatabase.Engine[0]));
+        }
+
+        [Fact]
         public void BuyingOrChoosingASkinPutsItOnTheSlotAndThePreview()
         {
             Start();
@@ -75,7 +88,10 @@ namespace RenviRel.Tests.Game.Garage
             Press("Garage", "Upgrade");
             var menu = Menu<CarUpgradeMenu>();
 
-            Press("1_Flames", "Buy", "0_Factory paint", "Buy", "3_Chrome rims", "Buy");
+            Press("1_Flames", "Buy");
+            Assert.Equal("Owned", menu.CarUpgradeSelector.BuyBox.GetDisplay(BuyBox.DisplayMode.LargeVertical).TextPrice.text);
+            Assert.Equal("SKIN_BODY_2", Garage.SelectedCarSlot.SelectedBodySkin.ID);
+            Press("0_Factory paint", "Buy", "3_Chrome rims", "Buy");
             Assert.Equal("SKIN_BODY_1", Garage.SelectedCarSlot.SelectedBodySkin.ID);
             Assert.Equal("SKIN_WHEELS_2", Garage.SelectedCarSlot.SelectedWheelsSkin.ID);
             Assert.Equal("Factory paint", BodyMaterial(menu));

@@ -482,9 +482,9 @@ namespace RenviRel.Gui.Menus.Garage.Components
 			bool selectNextUpgrade = true;
 
 			SelectedCarSlot.AddUpgrade( upgrade );
-			// Only when the upgrade is usable at once are skins equipped and the upgrade kept
-			// selected; otherwise a paywall timer appears and the selection moves to the next free
-			// upgrade.
+			// Only when the upgrade is usable at once are skins equipped and a skin kept selected;
+			// other upgrades are greyed out, which moves the selection to the next free upgrade.
+			// Otherwise a paywall timer appears and the selection moves on too.
 			if( shopManager.IsAvailable( upgrade, SelectedCarSlot.ShopID ) )
 			{
 				switch( upgrade.SkinTarget )
@@ -510,7 +510,7 @@ namespace RenviRel.Gui.Menus.Garage.Components
 
 			if( selectNextUpgrade )
 				SelectNextAvailableUpgrade();
-			else
+			else if( upgrade.IsSelectableWhenUnlocked )
 				SetSelectedUpgrade( upgrade );
 
 			if( OnUpgradePurchased != null )
