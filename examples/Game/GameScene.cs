@@ -157,6 +157,13 @@ public static partial class GameScene
             return slot;
         }).ToList();
         menuManager.GetMenu<GameOverCauseMenu>().CauseRearWheelsGone.gameObject.SetActive(false);
+        var tutorialPages = new[] { "Survive each wave.", "Wreck the others for money.", "Each wave adds to your score." };
+        for (var i = 0; i < tutorialPages.Length; i++)
+        {
+            var page = Add<TextMesh>(menuManager.GetMenu<EndlessTutorialMenu>().TextsRoot, "Page" + (i + 1));
+            page.text = tutorialPages[i];
+            page.gameObject.SetActive(false);
+        }
         foreach (var stats in core.GetComponentsInChildren<CarStatsDisplay>(true))
         {
             stats.Bars = Enumerable.Range(0, 4).Select(i => Add<SegmentedBar>(stats, "Bar" + i)).ToArray();

@@ -58,12 +58,7 @@ namespace RenviRel.Tests.Game.Derby
         {
             Start();
             var menu = Menu<EndlessTutorialMenu>();
-            var pages = new[] { new GameObject(), new GameObject(), new GameObject() };
-            foreach (var page in pages)
-            {
-                page.SetActive(false);
-                page.transform.parent = menu.TextsRoot;
-            }
+            var pages = menu.TextsRoot.Cast<Transform>().Select(page => page.gameObject).ToArray();
             var closed = false;
             menu.OnClosed = () => closed = true;
             // The step, then which pages and which of Back, Next and Start are shown.
