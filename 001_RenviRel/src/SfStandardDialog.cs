@@ -107,6 +107,9 @@ public class SfStandardDialog : MonoBehaviour
 
     void SelectionDone()
     {
+        // A kept dialog is ready for its next answer.
+        fireConfirm = fireCancel = processSelection = false;
+
         if (destroyWhenDone)
             Destroy(gameObject);
     }

@@ -54,6 +54,28 @@ namespace RenviRel.Tests.SparrowSdk
         }
 
         [Fact]
+        public void AKeptAppResumeDialogAnswersEachResume()
+        {
+            SfStandardDialog dialog = new GameObject("dialog").AddComponent<SfStandardDialog>();
+            dialog.dialogShowMode = SfStandardDialog.DialogShowMode.AppResume;
+            dialog.destroyWhenDone = false;
+            dialog.OnConfirm += () => answers.Add("confirm");
+            dialog.OnCancel += () => answers.Add("cancel");
+            Host.RunFrame();
+
+            // As the engine does when the app comes back to the foreground.
+            foreach (string button in new[] { "Yes", "No" })
+            {
+                dialog.OnApplicationPause(false);
+                EtceteraAndroidManager.ClickAlertButton(button);
+                Host.RunSeconds(0.6f);
+            }
+
+            Assert.Equal(new[] { "confirm", "cancel" }, answers);
+            Assert.True(dialog != null);
+        }
+
+        [Fact]
         public void ADialogHoldsTimeStillWhileItLives()
         {
             Time.timeScale = 0.5f;
