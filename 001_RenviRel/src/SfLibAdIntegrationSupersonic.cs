@@ -63,7 +63,7 @@ public class SfLibAdIntegrationSupersonic : SfLibAdIntegration
 	public override void showAd(string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount) {
 		Debug.Log ("~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~  showAd...");
 		// The game's volume is saved and muted while the interstitial shows;
-		// InterstitialAdClosedEvent puts it back.
+		// InterstitialAdClosedEvent or InterstitialShowFailEvent puts it back.
 		memAudioVolume = AudioListener.volume;
 		AudioListener.volume = 0;
 		Supersonic.Agent.showInterstitial ();
@@ -152,8 +152,7 @@ public class SfLibAdIntegrationSupersonic : SfLibAdIntegration
 	//Your activity will now regain its focus.
 	private void InterstitialAdClosedEvent()
 	{
-		// Puts back the volume saved in showAd; a show that never raises the close event leaves
-		// the game muted.
+		// Puts back the volume saved in showAd.
 		AudioListener.volume = memAudioVolume;
 	}
 
@@ -183,6 +182,8 @@ public class SfLibAdIntegrationSupersonic : SfLibAdIntegration
 	//@param SupersonicError - if show failed you'll find here the error data
 	private void InterstitialShowFailEvent(SupersonicError error)
 	{
+		// No close event follows, so the volume saved in showAd is put back here.
+		AudioListener.volume = memAudioVolume;
 	}
 
 

@@ -1,7 +1,8 @@
 // Stand-in for the Supersonic ad SDK (not its code). start and initInterstitial succeed (the init-success event is raised);
 // no interstitial is ever available: loadInterstitial raises the load-failed event, isInterstitialReady is false and
 // showInterstitial shows nothing. Like the SDK's native side, it answers by sending messages to the GameObject named
-// "SupersonicEvents" (onInterstitialInitSuccess, onInterstitialLoadFailed); a test may send onInterstitialClose the same way.
+// "SupersonicEvents" (onInterstitialInitSuccess, onInterstitialLoadFailed); a test may send onInterstitialClose or
+// onInterstitialShowFailed the same way.
 using System;
 using UnityEngine;
 
@@ -56,6 +57,7 @@ public class SupersonicEvents : MonoBehaviour
     public void onInterstitialInitSuccess(string empty) { onInterstitialInitSuccessEvent?.Invoke(); }
     public void onInterstitialLoadFailed(string description) { onInterstitialLoadFailedEvent?.Invoke(new SupersonicError(description)); }
     public void onInterstitialClose(string empty) { onInterstitialCloseEvent?.Invoke(); }
+    public void onInterstitialShowFailed(string description) { onInterstitialShowFailedEvent?.Invoke(new SupersonicError(description)); }
 }
 
 public class SupersonicError

@@ -123,7 +123,7 @@ namespace RenviRel.Tests.SparrowSdk
         }
 
         [Fact]
-        public void SupersonicMutesTheGameUntilItsAdCloses()
+        public void SupersonicMutesTheGameUntilItsAdClosesOrFailsToShow()
         {
             SfLibAdIntegration super = Supersonic();
             AudioListener.volume = 0.8f;
@@ -131,6 +131,10 @@ namespace RenviRel.Tests.SparrowSdk
             super.showAd("gameover", SfAd.AdType.Interstitial, SfAd.Rewards.None, SfAd.CustomRewards.None, "", 0);
             Assert.Equal(0f, AudioListener.volume);
             GameObject.Find("SupersonicEvents").SendMessage("onInterstitialClose", "");
+            Assert.Equal(0.8f, AudioListener.volume);
+
+            super.showAd("gameover", SfAd.AdType.Interstitial, SfAd.Rewards.None, SfAd.CustomRewards.None, "", 0);
+            GameObject.Find("SupersonicEvents").SendMessage("onInterstitialShowFailed", "No ad");
             Assert.Equal(0.8f, AudioListener.volume);
         }
     }

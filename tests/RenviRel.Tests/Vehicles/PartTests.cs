@@ -38,6 +38,8 @@ namespace RenviRel.Tests.Vehicles
         public void AHitDoorLosesHealthAndFallsOffAtZero()
         {
             var door = car.VehicleDamage.AddPart(Piece("Door", 1), false, false);
+            door.Health = 150f;
+            Assert.Equal(100f, door.Health);
 
             Hit(door, 30f);
             Assert.Equal(70f, door.Health, 3);

@@ -207,8 +207,9 @@ namespace RenviRel.Ads
 			}
 			else
 			{
-				// A one-shot subscription; WaitForAdInitialization unsubscribes itself so a later
-				// init does not show the ad again.
+				// A one-shot subscription, made once however often the ad is asked for;
+				// WaitForAdInitialization unsubscribes itself so a later init does not show the ad again.
+				ad.OnInit -= WaitForAdInitialization;
 				ad.OnInit += WaitForAdInitialization;
 			}
 		}

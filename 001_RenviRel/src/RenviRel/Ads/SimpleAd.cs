@@ -149,9 +149,9 @@ namespace RenviRel.Ads
 		public void SetInterval(float interval)
 		{
 			this.interval = interval;
-			// Moves LastShowTime back by the new interval so the first show is not blocked, e.g.
-			// interval 30 puts it at -30.
-			LastShowTime -= this.interval;
+			// Before the first show, LastShowTime is put back by the new interval so that show is
+			// not blocked, e.g. interval 30 puts it at -30; a later show's time stays.
+			if (LastShowTime <= 0) LastShowTime = -this.interval;
 		}
 		#endregion
 	}

@@ -201,9 +201,11 @@ namespace RenviRel.Management
                 bool hasKey = PlayerPrefs.HasKey(PPKey);
                 if (!hasKey)
                 {
-                    // CreateCarSlot appends a slot numbered one past the stored count, not slot i,
-                    // and adds it to CarSlots itself, so that slot is also added by the next line.
-                    slot = CreateCarSlot();
+                    // Slot i is made again as CreateCarSlot makes it: its database car, unlocked if first.
+                    slot = new CarSlot(i, PPKey);
+                    slot.Car = i <= CarDatabase.Cars.Count ? CarDatabase.Cars[i - 1] : null;
+                    slot.IsUnlocked = (i == 1 && slot.Car != null);
+                    slot.SaveToPlayerPrefs();
                     Debug.LogWarning("Creating missing car slot. This should never happen.");
                 }
                 else
@@ -247,7 +249,11 @@ namespace RenviRel.Management
                 bool hasKey = PlayerPrefs.HasKey(PPKey);
                 if (!hasKey)
                 {
-                    slot = CreateTrailerSlot();
+                    // Slot i is made again as CreateTrailerSlot makes it.
+                    slot = new TrailerSlot(i, PPKey);
+                    slot.Trailer = i <= TrailerDatabase.Trailers.Count ? TrailerDatabase.Trailers[i - 1] : null;
+                    slot.IsUnlocked = (i == 1 && slot.Trailer != null);
+                    slot.SaveToPlayerPrefs();
                     Debug.LogWarning("Creating missing trailer slot. This should never happen.");
                 }
                 else
@@ -304,7 +310,7 @@ namespace RenviRel.Management
             ShopProduct product = GetCarShopProduct(carSlot);
             if (product == null)
             {
-                Debug.LogWarning("Can't purchase CarSlot \"" + carSlot + "\" because the ShopProduct for its car with ID \"" + carSlot.Car.ID + "\" could not be found.");
+                Debug.LogWarning("Can't purchase CarSlot \"" + carSlot + "\" because the ShopProduct for its car with ID \"" + (carSlot != null && carSlot.Car != null ? carSlot.Car.ID : null) + "\" could not be found.");
                 return;
             }
 
@@ -449,9 +455,8 @@ namespace RenviRel.Management
             ShopProduct product = GetTrailerShopProduct(trailerSlot);
             if (product == null)
             {
-                // The warning reads trailerSlot.Trailer.ID, which throws if the product lookup
-                // failed because the slot or its trailer is null.
-                Debug.LogWarning("Can't purchase TrailerSlot \"" + trailerSlot + "\" because the ShopProduct for its trailer with ID \"" + trailerSlot.Trailer.ID + "\" could not be found.");
+                // The product lookup also fails when the slot or its trailer is null.
+                Debug.LogWarning("Can't purchase TrailerSlot \"" + trailerSlot + "\" because the ShopProduct for its trailer with ID \"" + (trailerSlot != null && trailerSlot.Trailer != null ? trailerSlot.Trailer.ID : null) + "\" could not be found.");
                 return;
             }
 

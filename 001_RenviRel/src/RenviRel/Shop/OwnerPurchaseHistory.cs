@@ -1,19 +1,24 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace RenviRel.Shop
 {
     /// <summary>
-    /// ShopManager's in-memory cache of one owner's purchases, keyed by product.
+    /// ShopManager's in-memory cache of one owner's purchases, keyed by product. The purchase keys of
+    /// the owner are also saved, under "SHOP_PURCHASEHISTORY_" and the owner ID, so that an undo finds
+    /// those not cached this session.
     /// </summary>
     public class OwnerPurchaseHistory
     {
         private readonly string ownerID;
         private readonly Dictionary<ShopProduct, PurchaseInformation> purchases = new Dictionary<ShopProduct, PurchaseInformation>();
+        private readonly List<string> savedKeys;
 
         public OwnerPurchaseHistory(string ownerID)
         {
             this.ownerID = ownerID;
+            savedKeys = new List<string>(PlayerPrefs.GetString(GetSavedKeysKey()).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
         public bool HasPurchaseInformation(ShopProduct product)
@@ -27,6 +32,12 @@ namespace RenviRel.Shop
         public void SavePurchaseInformation(PurchaseInformation purchaseInfo)
         {
             purchases[purchaseInfo.Product] = purchaseInfo;
+            string key = ShopManager.Instance.GetPlayerPrefsPurchaseInfoKey(purchaseInfo.Product, ownerID);
+            if (!savedKeys.Contains(key))
+            {
+                savedKeys.Add(key);
+                PlayerPrefs.SetString(GetSavedKeysKey(), string.Join(",", savedKeys));
+            }
         }
 
         /// <summary>
@@ -40,17 +51,23 @@ namespace RenviRel.Shop
         }
 
         /// <summary>
-        /// Deletes the saved purchases of the cached products and clears the cache.
+        /// Deletes the owner's saved purchases and clears the cache.
         /// </summary>
         public void UndoPurchases()
         {
-            ShopManager shopManager = ShopManager.Instance;
-            foreach (ShopProduct product in purchases.Keys)
+            foreach (string key in savedKeys)
             {
-                PlayerPrefs.DeleteKey(shopManager.GetPlayerPrefsPurchaseInfoKey(product, ownerID));
+                PlayerPrefs.DeleteKey(key);
             }
+            PlayerPrefs.DeleteKey(GetSavedKeysKey());
+            savedKeys.Clear();
             purchases.Clear();
             PlayerPrefs.Save();
+        }
+
+        private string GetSavedKeysKey()
+        {
+            return "SHOP_PURCHASEHISTORY_" + ownerID;
         }
     }
 }

@@ -517,8 +517,14 @@ namespace RenviRel.Shop
 				OwnerPurchaseHistory history = this.ownerPurchaseHistoryByID[ownerID];
 				
 				history.UndoPurchases();
+				this.activePaywalls.RemoveAll(purchaseInfo => purchaseInfo.OwnerID == ownerID);
 				
 				this.ownerPurchaseHistoryByID.Remove(ownerID);
+			}
+			else
+			{
+				//An owner not cached this session still has its saved purchases undone.
+				new OwnerPurchaseHistory(ownerID).UndoPurchases();
 			}
 		}
 		#endregion

@@ -68,7 +68,7 @@ namespace ZalvaTor.Props.Vehicles.BaseVehicle.Parts
                 return;
             }
 
-            this.health = Mathf.Clamp(0, health, MaxHealth);
+            this.health = Mathf.Clamp(health, 0, MaxHealth);
 
             if (this.health == 0) {
                 Break();

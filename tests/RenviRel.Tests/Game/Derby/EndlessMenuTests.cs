@@ -14,12 +14,13 @@ namespace RenviRel.Tests.Game.Derby
     public class EndlessMenuTests : DerbyScene
     {
         [Fact]
-        public void FillShowsResultsAndWiresItsButtons()
+        public void FillShowsResultsAndWiresItsButtonsOnceWhenFilledAgain()
         {
             Start();
             Press("Endless", "Next", "Start");
             Derby.PlayerCar.VehicleDamage.Break();
             var menu = Menu<EndlessGameOverMenu>();
+            menu.Fill(new DerbyGameMode.PlayerRewards(), 3, 900);
             menu.Fill(new DerbyGameMode.PlayerRewards { CrashMoney = 200, CompletionMoney = 300, XPGained = 40 }, 7, 1500);
             Menus.ActivateMenu(menu, true);
             GameScene.Run(1f);
@@ -30,7 +31,9 @@ namespace RenviRel.Tests.Game.Derby
             Assert.Equal("Sign-in failed.", Message);
             Press("Close", "Garage");
             Assert.True(Assert.IsType<CarSelectionMenu>(ActiveMenu).HeaderEndless.gameObject.activeSelf);
-            Press("Back", "MainMenu");
+            Press("Back");
+            Assert.Same(menu, ActiveMenu);
+            Press("MainMenu");
             Assert.IsType<OcMainMenu>(ActiveMenu);
         }
 

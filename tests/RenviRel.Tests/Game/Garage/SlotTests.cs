@@ -21,9 +21,12 @@ namespace RenviRel.Tests.Game.Garage
             Assert.Equal(1, Garage.SelectedCarSlot.SlotNumber);
             Assert.Equal(1, Garage.SelectedTrailerSlot.SlotNumber);
             Press("Garage", "NextCar", "BoxCoinsButton", "Yes");
+            Garage.TrailerSlots[1].Trailer = null;
+            Garage.TrailerSlots[1].SaveToPlayerPrefs();
 
             Restart();
 
+            Assert.Null(Garage.TrailerSlots[1].Trailer);
             Assert.Equal(new[] { "TRUCK_001", "TRUCK_002", "TRUCK_003" }, Garage.CarSlots.Select(slot => slot.Car.ID));
             Assert.Equal(new[] { true, true, false }, Garage.CarSlots.Select(slot => slot.IsUnlocked));
             Assert.Equal(new[] { true, false }, Garage.TrailerSlots.Select(slot => slot.IsUnlocked));

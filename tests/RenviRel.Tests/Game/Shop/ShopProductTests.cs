@@ -63,6 +63,7 @@ namespace RenviRel.Tests.Game.Shop
             Shop.PurchaseNoCharge(Turbo, "B");
             Shop.PurchaseNoCharge(Turbo, "C");
             Shop.PurchaseNoCharge(Shop.GetProductByID("TRUCK_003"), "C");
+            Shop.PurchaseNoCharge(Shop.GetProductByID("TRUCK_003"), "D");
             Assert.Equal((0, 0), (Profile.Dollars, Profile.VCAmount));
             Assert.True(Shop.IsAvailable(Turbo, "A"));
             Shop.UndoPurchasesForOwner("C");
@@ -73,6 +74,8 @@ namespace RenviRel.Tests.Game.Shop
             Assert.False(Shop.IsAvailable(Turbo, "B"));
             Assert.InRange(Shop.GetPurchaseInformation(Turbo, "B").RemainingTime, TimeSpan.FromMinutes(1.9), TimeSpan.FromMinutes(2));
             Assert.False(Shop.IsPurchased(Turbo, "C"));
+            Shop.UndoPurchasesForOwner("D");
+            Assert.False(Shop.IsPurchased(Shop.GetProductByID("TRUCK_003"), "D"));
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace RenviRel.Gameplay.Boosts
 
         protected CarBoost()
         {
-            // Removing a boost from its slot refunds PriceVC, so it is what the shop charges.
+            // What the boost shop charges for a boost.
             PriceVC = BoostShopMenu.BoostPrice;
         }
 

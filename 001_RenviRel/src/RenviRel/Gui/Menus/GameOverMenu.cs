@@ -45,7 +45,8 @@ namespace RenviRel.Gui.Menus
 			playerProfileBarInst.gameObject.SetActive(false);
 
 			// The prefab is deactivated first so that the copy made from it also starts inactive.
-			RewardedAdButtonPrefab.gameObject.SetActive(false);
+			if (RewardedAdButtonPrefab != null)
+				RewardedAdButtonPrefab.gameObject.SetActive(false);
 
 			ConfigureRewardedAdButton();
 		}

@@ -259,8 +259,8 @@ namespace RenviRel.Gui.Menus
 				for (var i = 0; i < derby.SpawnedCars.Count; i++)
 				{
 					var car = derby.SpawnedCars[i];
-					// Skips cars whose objects have been destroyed.
-					if (car.transform == null) continue;
+					// Skips cars that have been destroyed.
+					if (car == null) continue;
 					car.VehicleAudio.SetAudioEnabled(enabled);
 				}
 			}

@@ -61,6 +61,10 @@ namespace RenviRel.Management.CarManagement
             {
                 PlayerPrefs.SetString(GetPPKey(ppKeyCarID), Car.ID);
             }
+            else
+            {
+                PlayerPrefs.DeleteKey(GetPPKey(ppKeyCarID));
+            }
 
             PlayerPrefs.SetString(GetPPKey(ppKeyUpgrades), string.Join(",", upgrades.ConvertAll(upgrade => upgrade.ID)));
             PlayerPrefs.SetString(GetPPKey(ppKeyBodySkin), SelectedBodySkin != null ? SelectedBodySkin.ID : "");

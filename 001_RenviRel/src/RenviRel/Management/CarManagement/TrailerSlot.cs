@@ -41,10 +41,14 @@ namespace RenviRel.Management.CarManagement
             PlayerPrefs.SetInt(PlayerPrefsKey, 1);
             PlayerPrefs.SetInt(GetPPKeyIsUnlocked(), IsUnlocked ? 1 : 0);
 
-            // Without a trailer no ID is written, so an ID saved earlier stays in PlayerPrefs.
+            // Without a trailer the ID saved earlier is deleted, so loading leaves the slot empty.
             if (Trailer != null)
             {
                 PlayerPrefs.SetString(GetPPKeyTrailerID(), Trailer.ID);
+            }
+            else
+            {
+                PlayerPrefs.DeleteKey(GetPPKeyTrailerID());
             }
         }
 

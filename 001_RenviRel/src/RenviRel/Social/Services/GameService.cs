@@ -184,6 +184,10 @@ namespace RenviRel.Social.Services
 			{
 				this.SafeShowLeaderboard(leaderboard, wasSuccessful);
 			}
+			else if(wasSuccessful != null)
+			{
+				wasSuccessful(false);
+			}
 		}
 
 		/// <summary>

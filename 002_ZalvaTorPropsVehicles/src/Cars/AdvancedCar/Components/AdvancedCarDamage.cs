@@ -67,13 +67,15 @@ namespace ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Components
         {
             WheelCollider wheelCollider = wd.Collider;
 
-            // Each call adds another WheelPart component, so running Configure parts again stacks
-            // parts on the same collider; the parts map keeps only the latest one.
-            var wheelPart = wheelCollider.gameObject.AddComponent<WheelPart>();
+            // Running Configure parts again reuses the collider's WheelPart and subscribes it once.
+            var wheelPart = wheelCollider.gameObject.GetComponent<WheelPart>();
+            if (wheelPart == null)
+                wheelPart = wheelCollider.gameObject.AddComponent<WheelPart>();
             {
                 wheelPart.Health = WheelHealth;
                 wheelPart.WheelData = wd;
 
+                wheelPart.OnWheelBroke -= OnWheelBroke;
                 wheelPart.OnWheelBroke += OnWheelBroke;
                 wheelPart.SetOwner(Vehicle);
             }
@@ -158,8 +160,7 @@ namespace ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Components
 
             wheelData.IsBroken = false;
 
-            // Relies on the part added in AddWheelPart being on the collider; with stacked parts
-            // the first one found is the one restored.
+            // Relies on the part added in AddWheelPart being on the collider.
             VehiclePart vehiclePart = wheelData.Collider.GetComponent<VehiclePart>();
 
             vehiclePart.Health = WheelHealth;

@@ -220,8 +220,8 @@ namespace RenviRel.Gui.Menus.BoostShop {
 
             // Give the refund
             PlayerProfile profile = PlayerProfile.Instance;
-            // The refund amount comes from the boost's own PriceVC.
-            profile.VCAmount += display.CarBoost.PriceVC; ;
+            // The refund is the BoostPrice that buying the boost took.
+            profile.VCAmount += BoostPrice;
             profile.Save();
             // Refreshes so the buy button for the removed boost shows again.
             Refresh();

@@ -38,10 +38,15 @@ namespace RenviRel.Gui.Menus.GameModes.Endless {
             TextWaveReached.text = waveReached.ToString();
             TextHighscore.text = highscore.ToString();
 
-            // Handlers are attached here, so Fill must run before the buttons respond.
+            // Handlers are attached here, so Fill must run before the buttons respond. Each is
+            // removed first, so filling the menu again after another run attaches it only once.
+            ButtonRestart.OnClicked -= OnButtonRestartClicked;
             ButtonRestart.OnClicked += OnButtonRestartClicked;
+            ButtonGarage.OnClicked -= OnButtonGarageClicked;
             ButtonGarage.OnClicked += OnButtonGarageClicked;
+            ButtonMainMenu.OnClicked -= OnButtonHomeClicked;
             ButtonMainMenu.OnClicked += OnButtonHomeClicked;
+            ButtonGameService.OnClicked -= OnButtonGameServiceClicked;
             ButtonGameService.OnClicked += OnButtonGameServiceClicked;
         }
 
