@@ -166,7 +166,7 @@ namespace RenviRel.Ads
 		{
 			// The prefab is cloned so that runtime state such as init callbacks lives on the copy
 			// and not on the asset.
-			SfAd adInst = (SfAd)Instantiate(ad);
+			SfAd adInst = Instantiate(ad);
 			adInst.transform.parent = AdsRoot;
 			adInstances.Add(adInst);
 

@@ -173,8 +173,8 @@ namespace RenviRel.Cars.DerbyCar.Components
 			for (int i = 0; i < Doors.Count; i++)
 			{
 				Transform door = Doors[i];
-				HingeJoint hinge = door.gameObject.AddComponent<HingeJoint>() as HingeJoint;
-				FixedJoint lock_joint = door.gameObject.AddComponent<FixedJoint>() as FixedJoint;
+				HingeJoint hinge = door.gameObject.AddComponent<HingeJoint>();
+				FixedJoint lock_joint = door.gameObject.AddComponent<FixedJoint>();
 				HingePlaceholder placeholder = door.GetComponent<HingePlaceholder>();
 
 				hinge.connectedBody = GetComponent<Rigidbody>();
@@ -251,8 +251,8 @@ namespace RenviRel.Cars.DerbyCar.Components
 				return;
 			}
 
-			HingeJoint hinge = Hood.gameObject.AddComponent<HingeJoint>() as HingeJoint;
-			FixedJoint lock_joint = Hood.gameObject.AddComponent<FixedJoint>() as FixedJoint;
+			HingeJoint hinge = Hood.gameObject.AddComponent<HingeJoint>();
+			FixedJoint lock_joint = Hood.gameObject.AddComponent<FixedJoint>();
 			HingePlaceholder placeholder = Hood.GetComponent<HingePlaceholder>();
 
 			hinge.connectedBody = GetComponent<Rigidbody>();

@@ -87,7 +87,7 @@ namespace RenviRel.Cars.DerbyCar.Components
 
 		private ParticleSystem CreateNitroEffect(Transform parent)
 		{
-			ParticleSystem effect = (ParticleSystem)GameObject.Instantiate(NitroExhaustEffect);
+			ParticleSystem effect = GameObject.Instantiate(NitroExhaustEffect);
 			effect.transform.parent = parent;
 			effect.transform.localPosition = Vector3.zero;
 			effect.transform.localRotation = Quaternion.identity;

@@ -46,7 +46,7 @@ public abstract class TutorialStep
 	public virtual void OnMenuActivated(ZalvaTor.Gui.Menu.Menu menu)
 	{
 		// Exact type match: a menu derived from MenuType does not count.
-		isInCorrectMenu = (menu != null && ((object)menu).GetType() == MenuType);
+		isInCorrectMenu = (menu != null && menu.GetType() == MenuType);
 	}
 	
 	public virtual bool IsInCorrectContext()

@@ -126,7 +126,7 @@ namespace RenviRel.Gui.Menus.Garage.Components
 
 		private GameObject CreateBorderGlow( GameObject prefab )
 		{
-			GameObject instance = Instantiate( prefab ) as GameObject;
+			GameObject instance = Instantiate( prefab );
 			instance.transform.parent = transform;
 			instance.transform.localScale = prefab.transform.localScale;
 			instance.layer = Manager<GuiManager>.Instance.GuiLayer;
@@ -259,7 +259,7 @@ namespace RenviRel.Gui.Menus.Garage.Components
 					Destroy( upgradeSlot.OverlayPurchasable );
 				if( upgradeSlot.OverlayPurchased == null )
 				{
-					GameObject gameObject = Instantiate( UpgradeSlotPurchased ) as GameObject;
+					GameObject gameObject = Instantiate( UpgradeSlotPurchased );
 					gameObject.transform.parent = upgradeSlot.Transform;
 					gameObject.transform.localPosition = Vector3.zero;
 					gameObject.transform.localRotation = Quaternion.identity;
@@ -284,7 +284,7 @@ namespace RenviRel.Gui.Menus.Garage.Components
 					}
 					else
 					{
-						var timer = Instantiate( PaywallTimer ) as PaywallTimer;
+						var timer = Instantiate( PaywallTimer );
 						timer.transform.parent = group.TimerRoot;
 						timer.transform.localPosition = Vector3.zero;
 						timer.transform.localRotation = Quaternion.identity;
@@ -300,7 +300,7 @@ namespace RenviRel.Gui.Menus.Garage.Components
 			{
 				if( upgradeSlot.OverlayPurchasable == null )
 				{
-					GameObject gameObject = Instantiate( UpgradeSlotPurchasable ) as GameObject;
+					GameObject gameObject = Instantiate( UpgradeSlotPurchasable );
 					gameObject.transform.parent = upgradeSlot.Transform;
 					gameObject.transform.localPosition = Vector3.zero;
 					gameObject.transform.localRotation = Quaternion.identity;
