@@ -39,7 +39,7 @@ public class Step4BoostSelect : TutorialStep
 			ShopManager shopManager = Manager<ShopManager>.Instance;
 			// Refund at 10 per boost, e.g. 3 boosts give back 30, so that repeating the tutorial
 			// starts from an empty store.
-			int costs = cbs.BoostCount * 10;
+			int costs = cbs.BoostCount * BoostShopMenu.BoostPrice;
 			Debug.Log("Refunding " + costs + " " + shopManager.VCNamePlural + " for clearing boosts.");
 			cbs.Clear();
 			cbs.SaveToPlayerPrefs();
@@ -52,9 +52,9 @@ public class Step4BoostSelect : TutorialStep
 		}
 		
 		// Tops the balance up to at least 10 so the one nitro purchase can be afforded.
-		if (playerProfile.VCAmount < 10)
+		if (playerProfile.VCAmount < BoostShopMenu.BoostPrice)
 		{
-			playerProfile.VCAmount += 10;
+			playerProfile.VCAmount += BoostShopMenu.BoostPrice;
 			playerProfile.Save();
 		}
 		
