@@ -171,13 +171,13 @@ public class SfStandardDialog : MonoBehaviour
         EtceteraAndroidManager.alertCancelledEvent -= alertCancelledEvent;
     }
 
-    void alertButtonClickedEvent(string positiveButton)
+    void alertButtonClickedEvent(string clickedButton)
     {
-        if (positiveButton == txtYes)
+        if (clickedButton == txtYes)
         {
             fireConfirm = true;
         }
-        else if (positiveButton == txtNo)
+        else if (clickedButton == txtNo)
         {
             fireCancel = true;
         }

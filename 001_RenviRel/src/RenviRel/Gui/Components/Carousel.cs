@@ -36,7 +36,7 @@ namespace RenviRel.Gui.Components
 				button.transform.localPosition = Vector3.right * (i - (totalPages - 1) / 2f) * PageSpacing;
 				button.transform.localRotation = Quaternion.identity;
 				button.transform.localScale = Vector3.one;
-				button.OnClicked += (GuiComponent) =>
+				button.OnClicked += sender =>
 				{
 					if (OnPageSelected != null)
 						OnPageSelected(page);

@@ -23,7 +23,7 @@ namespace RenviRel.Gui.Menus {
         private DerbyGameMode gameMode;
 
         void Awake() {
-            ButtonNext.OnClicked += (GuiComponent) => {
+            ButtonNext.OnClicked += sender => {
                 Manager<MenuManager>.Instance.ActivateMenu<GeneralGameOverMenu>(true);
             };
         }
@@ -35,17 +35,17 @@ namespace RenviRel.Gui.Menus {
         }
 
         public void Show() {
-            int index = gameMode.FindPositionInRankings(gameMode.PlayerCar);
-            // index is the 1-based place and number is the sprite index. Places without a sprite
+            int position = gameMode.FindPositionInRankings(gameMode.PlayerCar);
+            // position is the 1-based place and spriteIndex is the sprite index. Places without a sprite
             // go straight to the general game over menu.
-            int number = index - 1;
-            if (number < 0 || number > EndPositionSprites.Length - 1) {
+            int spriteIndex = position - 1;
+            if (spriteIndex < 0 || spriteIndex > EndPositionSprites.Length - 1) {
                 Manager<MenuManager>.Instance.ActivateMenu<GeneralGameOverMenu>(true);
                 return;
             }
 
             // Places 1 to 3 count as complete for analytics. All others count as fail.
-            bool isMedal = index <= 3;
+            bool isMedal = position <= 3;
             StarsRoot.gameObject.SetActive(isMedal);
             SpriteDisqualificationPosition.gameObject.SetActive(!isMedal);
 
@@ -59,10 +59,10 @@ namespace RenviRel.Gui.Menus {
 
             if (isMedal) {
                 // Stars: 1st place gets 3, 2nd gets 2, 3rd gets 1.
-                StarsBar.Segments = Mathf.Clamp(4 - index, 0, 3);
+                StarsBar.Segments = Mathf.Clamp(4 - position, 0, 3);
             }
 
-            SpriteEndPosition.sprite = EndPositionSprites[number];
+            SpriteEndPosition.sprite = EndPositionSprites[spriteIndex];
         }
     }
 }

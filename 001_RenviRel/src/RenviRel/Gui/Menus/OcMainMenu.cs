@@ -338,12 +338,12 @@ namespace RenviRel.Gui.Menus
 			// failure box.
 			if (gameService != null && !gameService.IsSignedIn) {
 				var serviceName = gameService.ScreenName;
-				var bm = MessageBox.MessageBox.Show("Would you like to sign in\nto " + serviceName + " to upload\nyour highscores?", DefaultMessageBoxContent.MessageBoxOptions.YesNo);
+				var messageBox = MessageBox.MessageBox.Show("Would you like to sign in\nto " + serviceName + " to upload\nyour highscores?", DefaultMessageBoxContent.MessageBoxOptions.YesNo);
 				// Smaller text so the three-line message fits the box.
-				bm.TextMessage.characterSize = 0.09f;
+				messageBox.TextMessage.characterSize = 0.09f;
 
-				bm.OnYesClicked += () => gsm.GameService.Authenticate(EndlessAuthFinished);
-				bm.OnNoClicked += ShowGarageForEndlessGameMode;
+				messageBox.OnYesClicked += () => gsm.GameService.Authenticate(EndlessAuthFinished);
+				messageBox.OnNoClicked += ShowGarageForEndlessGameMode;
 			} else {
 				ShowGarageForEndlessGameMode();
 			}
@@ -401,13 +401,13 @@ namespace RenviRel.Gui.Menus
 		{
 			if (wasSuccessful)
 			{
-				var bm = MessageBox.MessageBox.Show("Successfully signed in!", DefaultMessageBoxContent.MessageBoxOptions.OK);
-				bm.OnClosed += ShowGarageForEndlessGameMode;
+				var messageBox = MessageBox.MessageBox.Show("Successfully signed in!", DefaultMessageBoxContent.MessageBoxOptions.OK);
+				messageBox.OnClosed += ShowGarageForEndlessGameMode;
 			}
 			else
 			{
-				var bm = MessageBox.MessageBox.ShowGameServiceLoginFailed();
-				bm.OnYesClicked += ShowGarageForEndlessGameMode;
+				var messageBox = MessageBox.MessageBox.ShowGameServiceLoginFailed();
+				messageBox.OnYesClicked += ShowGarageForEndlessGameMode;
 			}
 		}
 

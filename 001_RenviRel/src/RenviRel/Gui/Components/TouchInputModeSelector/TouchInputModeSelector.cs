@@ -23,7 +23,7 @@ namespace RenviRel.Gui.Components.TouchInputModeSelector
 			for (int i = 0; i < ModeButtons.Length; i++)
 			{
 				int mode = i;
-				ModeButtons[i].OnClicked += (GuiComponent) => { SetMode(mode); };
+				ModeButtons[i].OnClicked += sender => { SetMode(mode); };
 			}
 		}
 

@@ -50,11 +50,11 @@ namespace RenviRel.Gui.Menus.BoostShop {
             CreateBoostDisplays();
             CreateBoostSlotDisplays();
 
-            ButtonBack.OnClicked += (GuiComponent) => {
+            ButtonBack.OnClicked += sender => {
                 Manager<MenuManager>.Instance.DeactivateMenu();
             };
 
-            ButtonStart.OnClicked += (GuiComponent) => {
+            ButtonStart.OnClicked += sender => {
                 StartMission();
             };
 
@@ -130,7 +130,7 @@ namespace RenviRel.Gui.Menus.BoostShop {
 
                 // The lambda captures this iteration's slotDisplay, so each button acts on its own
                 // slot.
-                slotDisplay.Button.OnClicked += (GuiComponent) => {
+                slotDisplay.Button.OnClicked += sender => {
                     OnButtonDeleteClicked(slotDisplay);
                 };
 

@@ -73,8 +73,8 @@ namespace RenviRel.Gui.Menus.Garage
 			ButtonNextCar.OnClicked += OnButtonNextCarClicked;
 
 			//Payment methods (Coins / VCs)
-			PriceBox.BoxCoins.Button.OnClicked += (GuiComponent) => { OnBuyClicked(CurrencyType.Dollars); };
-			PriceBox.BoxVC.Button.OnClicked += (GuiComponent) => { OnBuyClicked(CurrencyType.VC); };
+			PriceBox.BoxCoins.Button.OnClicked += sender => { OnBuyClicked(CurrencyType.Dollars); };
+			PriceBox.BoxVC.Button.OnClicked += sender => { OnBuyClicked(CurrencyType.VC); };
 
 			var carSlots = Manager<GarageManager>.Instance.CarSlots;
 

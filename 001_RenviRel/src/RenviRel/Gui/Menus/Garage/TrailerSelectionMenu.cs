@@ -48,11 +48,11 @@ namespace RenviRel.Gui.Menus.Garage
 		{
 			ButtonBack.OnClicked += OnButtonBackClicked;
 			ButtonNext.OnClicked += OnButtonNextClicked;
-			ButtonPreviousTrailer.OnClicked += (GuiComponent) => { SetTrailerSlotIndex(trailerSlotIndex - 1); };
-			ButtonNextTrailer.OnClicked += (GuiComponent) => { SetTrailerSlotIndex(trailerSlotIndex + 1); };
+			ButtonPreviousTrailer.OnClicked += sender => { SetTrailerSlotIndex(trailerSlotIndex - 1); };
+			ButtonNextTrailer.OnClicked += sender => { SetTrailerSlotIndex(trailerSlotIndex + 1); };
 
-			PriceBox.BoxCoins.Button.OnClicked += (GuiComponent) => { OnBuyClicked(CurrencyType.Dollars); };
-			PriceBox.BoxVC.Button.OnClicked += (GuiComponent) => { OnBuyClicked(CurrencyType.VC); };
+			PriceBox.BoxCoins.Button.OnClicked += sender => { OnBuyClicked(CurrencyType.Dollars); };
+			PriceBox.BoxVC.Button.OnClicked += sender => { OnBuyClicked(CurrencyType.VC); };
 		}
 
 		public override void OnStacked()

@@ -26,7 +26,7 @@ namespace RenviRel.Gui.Menus.Shop
 
 		private void Awake()
 		{
-			ButtonBack.OnClicked += (GuiComponent) => { Manager<MenuManager>.Instance.DeactivateMenu(); };
+			ButtonBack.OnClicked += sender => { Manager<MenuManager>.Instance.DeactivateMenu(); };
 
 			products = Manager<ShopManager>.Instance.VirtualProductDatabase.Products;
 			productButtons = new List<Button>();
@@ -42,7 +42,7 @@ namespace RenviRel.Gui.Menus.Shop
 				button.transform.localRotation = Quaternion.identity;
 				button.transform.localScale = Vector3.one;
 				button.GetComponent<SpriteRenderer>().sprite = product.SpriteTitle;
-				button.OnClicked += (GuiComponent) => { product.Buy(); };
+				button.OnClicked += sender => { product.Buy(); };
 
 				productButtons.Add(button);
 			}
