@@ -153,9 +153,7 @@ namespace ZalvaTor.Props.Vehicles.BaseVehicle
 
             Vector2 localXZ = new Vector2(Vector3.Dot(GetComponent<Rigidbody>().velocity, transform.forward), Vector3.Dot(GetComponent<Rigidbody>().velocity, transform.right));
 
-            var SpeedMs = Mathf.Sign(local.y) * localXZ.magnitude;
-
-            return SpeedMs;
+            return Mathf.Sign(local.y) * localXZ.magnitude;
         }
 
         protected float CalculateSpeedMph()

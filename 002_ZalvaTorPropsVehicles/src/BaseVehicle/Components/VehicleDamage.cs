@@ -95,11 +95,11 @@ namespace ZalvaTor.Props.Vehicles.BaseVehicle.Components
         /// </summary>
         void FixedUpdate()
         {
-            var lastVelocity = GetComponent<Rigidbody>().velocity;
-            var oldestVelocity = velocityHistory[0];
+            var currentVelocity = GetComponent<Rigidbody>().velocity;
+            var previousVelocity = velocityHistory[0];
 
-            velocityHistory[1] = oldestVelocity;
-            velocityHistory[0] = lastVelocity;            
+            velocityHistory[1] = previousVelocity;
+            velocityHistory[0] = currentVelocity;            
         }
 
         Vector3 lastVelocity = new Vector3();
@@ -220,21 +220,21 @@ namespace ZalvaTor.Props.Vehicles.BaseVehicle.Components
                 if (inflicter != null && inflicter.VehicleDamage != null) {
                     var thisVelocity = GetCollisionVelocity();
 
-                    var totalSpeed = thisVelocity.sqrMagnitude;
+                    var thisSqrSpeed = thisVelocity.sqrMagnitude;
 
                     var attackervelocity = inflicter.VehicleDamage.GetCollisionVelocity();
 
-                    float otherMagnitude = attackervelocity.sqrMagnitude;
+                    float attackerSqrSpeed = attackervelocity.sqrMagnitude;
 
                     float angle = Vector3.Angle(thisVelocity, attackervelocity);
 
                     float angleMod = 1f - Mathf.Clamp(angle / 90f, 0, 1); // 1 at 0deg, 0 at 90deg or more
 
-                    float ownMagnitude = -1f * (angleMod * totalSpeed - otherMagnitude);
+                    float sqrSpeedDifference = -1f * (angleMod * thisSqrSpeed - attackerSqrSpeed);
 
                     var multi = inflicter.VehicleDamage.AttackDamageMultiplier;
 
-                    var damage = ownMagnitude * 0.03f * multi;
+                    var damage = sqrSpeedDifference * 0.03f * multi;
 
                     damageInformation.Damage += damage;
                     damageInformation.Inflicter = inflicter;

@@ -40,9 +40,7 @@ namespace ZalvaTor.Props.Vehicles.BaseVehicle.Parts
             }
 
             if (collision.rigidbody != Owner.GetComponent<Rigidbody>()) {
-                var comp = Owner.VehicleDamage;
-
-                comp.OnPartCollision(this, collision);
+                Owner.VehicleDamage.OnPartCollision(this, collision);
             }
         }
 

@@ -338,8 +338,8 @@ namespace ZalvaTor.Props.Vehicles.Cars.AdvancedCar
         public float GetRawMaxRPM()
         {
             // Assumes the curve has at least one key; the last key's time is taken as the top RPM.
-            int numKeys = EngineSettings.TorqueCurve.keys.Length - 1;
-            Keyframe lastKeyframe = EngineSettings.TorqueCurve.keys[numKeys];
+            int lastKeyIndex = EngineSettings.TorqueCurve.keys.Length - 1;
+            Keyframe lastKeyframe = EngineSettings.TorqueCurve.keys[lastKeyIndex];
 
             return lastKeyframe.time;
         }

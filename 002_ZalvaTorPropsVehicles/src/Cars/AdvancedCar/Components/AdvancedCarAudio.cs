@@ -137,8 +137,7 @@ namespace ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Components
             // Hits of 1 damage or less stay silent.
             if (dmgInfo.Damage > 1)
             {
-                AdvancedCarDamage dmg = car.VehicleDamage;
-                PlayCrashAudio(dmgInfo.Damage, dmg.MaxDamagePerHit);
+                PlayCrashAudio(dmgInfo.Damage, car.VehicleDamage.MaxDamagePerHit);
             }
         }
 

@@ -51,9 +51,9 @@ namespace ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Components
 
         private void ConfigureWheels()
         {
-            foreach (WheelData twd in car.WheelData)
+            foreach (WheelData wheelData in car.WheelData)
             {
-                AddWheelPart(twd);
+                AddWheelPart(wheelData);
             }
         }
 
@@ -116,7 +116,7 @@ namespace ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Components
             // Rigidbody does care about scale
             brokenWheelModel.transform.localScale = modelAnchor.lossyScale;
 
-            var sphereCollider = brokenWheelModel.AddComponent<SphereCollider>();
+            brokenWheelModel.AddComponent<SphereCollider>();
 
             // Clear the parent
             brokenWheelModel.transform.parent = null;
@@ -143,9 +143,7 @@ namespace ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Components
         /// </summary>
         public void RepairWheel(int index)
         {
-            WheelData wInfo = car.WheelData[index];
-
-            RepairWheel(wInfo);
+            RepairWheel(car.WheelData[index]);
         }
 
         /// <summary>
