@@ -1,8 +1,8 @@
 // Part of the engine stand-in, a plain stand-in for the Unity engine (not Unity's code).
-// Host: the stand-in-only calls through which a test or example does the engine's own work (see
-// /work/notes/HOST_API.md): the frame loop, the lifecycle and message dispatch (found by reflection,
-// most-derived declaration, cached per type), coroutine stepping, deferred destroys, prefab marks,
-// level loading, input, collision and joint-break delivery. No rendering and no physics simulation.
+// Host: the stand-in-only calls through which a test or example does the engine's own work: the
+// frame loop, the lifecycle and message dispatch (found by reflection, most-derived declaration, cached
+// per type), coroutine stepping, deferred destroys, prefab marks, level loading, input, collision and
+// joint-break delivery. No rendering and no physics simulation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
