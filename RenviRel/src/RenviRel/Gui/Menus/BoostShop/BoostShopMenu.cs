@@ -69,8 +69,6 @@ namespace RenviRel.Gui.Menus.BoostShop {
                 profileBar.SetTitleSprite(PlayerBarSprite);
             }
 
-            TutorialManager tutorial = Manager<TutorialManager>.Instance;
-
             // Pulsate ButtonFreeBoost
             Vector3 startScale = Vector3.one * 1.5f;
             // The scale swings between 1.5 and 1.35 (1.5 * 0.9). The infinite duration keeps it
